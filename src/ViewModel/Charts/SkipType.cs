@@ -1,0 +1,4 @@
+namespace Quest.PowerGUI.ViewModel.Charts
+{
+    public enum SkipType { SkipEveryIndex, DrawEveryIndex }
+}

@@ -1,0 +1,7 @@
+namespace Quest.PowerGUI.Scripting
+{
+    public abstract class PaneGroup
+    {  
+        public abstract void UpdateGroup(IContainer cont);
+    }
+}
