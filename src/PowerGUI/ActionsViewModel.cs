@@ -65,6 +65,10 @@ namespace Quest.PowerGUI.ViewModel
                     EngineStatusEnum status = _statuses[i];
                     switch (status)
                     {
+                        case EngineStatusEnum.None:
+                        case EngineStatusEnum.NodeActivated:
+                        case EngineStatusEnum.BeforeCommandExecution:
+                        case EngineStatusEnum.NewObject:
                         case EngineStatusEnum.Idle:
                             _enablingTable[i] = false;
                             break;
@@ -91,6 +95,7 @@ namespace Quest.PowerGUI.ViewModel
                             _enablingTable[i] = true;
                             break;
                         case EngineStatusEnum.Error:
+                        case EngineStatusEnum.AbortedError:
                             _enablingTable[i] = true;
                             break;
                         default:
@@ -106,6 +111,10 @@ namespace Quest.PowerGUI.ViewModel
                     EngineStatusEnum status = _statuses[i];
                     switch (status)
                     {
+                        case EngineStatusEnum.None:
+                        case EngineStatusEnum.NodeActivated:
+                        case EngineStatusEnum.BeforeCommandExecution:
+                        case EngineStatusEnum.NewObject:
                         case EngineStatusEnum.Idle:
                             _selectionTable[i, 0] = false;
                             _selectionTable[i, 1] = false;
@@ -140,6 +149,7 @@ namespace Quest.PowerGUI.ViewModel
                             _selectionTable[i, 1] = true;
                             break;
                         case EngineStatusEnum.Error:
+                        case EngineStatusEnum.AbortedError:
                             _selectionTable[i, 0] = true;
                             _selectionTable[i, 1] = true;
                             break;

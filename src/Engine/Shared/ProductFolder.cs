@@ -1,0 +1,16 @@
+using System.IO;
+
+namespace Quest.PowerGUI.Engine.Shared
+{
+    /// <summary>
+    /// The folders and files of the product.
+    /// </summary>
+    public static class ProductFolder
+    {
+        /// <summary>Gets the installation folder.</summary>
+        public static string ExecuteFolder
+        {
+            get { return Path.GetDirectoryName(typeof(ProductFolder).Assembly.Location); }
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using Quest.PowerGUI.Interfaces;
+
+namespace Quest.PowerGUI.Engine.Shell
+{
+    /// <summary>
+    /// Delivers messages to the host parts.
+    /// </summary>
+    public interface IMessageDispatcher
+    {
+        /// <summary>Delivers the message to its target part, or to all parts when it has none.</summary>
+        void SendMessage(HostPartEventArgs e);
+    }
+
+    /// <summary>
+    /// The PowerShell shell part that runs the scripts.
+    /// </summary>
+    public interface IShellPart : IHostPart
+    {
+    }
+}

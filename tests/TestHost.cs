@@ -1,0 +1,49 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Management.Automation;
+using Quest.PowerGUI;
+using Quest.PowerGUI.Engine.Shell;
+
+/// <summary>What the application around the library gives it: the settings file, a dispatcher, result objects.</summary>
+internal static class TestHost
+{
+    public static string CopySettings()
+    {
+        string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+        File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Settings.xml"), file);
+        return file;
+    }
+
+    public static MonadObject Obj(object value)
+    {
+        return new MonadObject(new PSObject(value));
+    }
+
+    public static List<MonadObject> Objs(params object[] values)
+    {
+        return values.Select(Obj).ToList();
+    }
+
+    /// <summary>A result table whose first column carries the objects, as the engine sends it.</summary>
+    public static DataTable Table(IList<MonadObject> objects)
+    {
+        DataTable table = new DataTable();
+        table.Columns.Add("Object").ExtendedProperties[MonadShell.MonadObjectsKey] = objects;
+        foreach (MonadObject obj in objects)
+            table.Rows.Add(obj.InternalObject.ToString());
+        return table;
+    }
+
+    internal class Dispatcher : IMessageDispatcher
+    {
+        public readonly List<HostPartEventArgs> Sent = new List<HostPartEventArgs>();
+
+        public void SendMessage(HostPartEventArgs e)
+        {
+            Sent.Add(e);
+        }
+    }
+}
