@@ -115,7 +115,7 @@ namespace Quest.PowerGUI.ViewModel.Charts
         #endregion
 
         #region Static Members
-        private static ColorConverter _colorConverter = new ColorConverter();
+        private static System.Drawing.ColorConverter _colorConverter = new System.Drawing.ColorConverter();
         #endregion
     }
 }

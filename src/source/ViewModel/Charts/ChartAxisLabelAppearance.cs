@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using Infragistics.UltraChart.Shared.Styles;
+using Quest.PowerGUI.ViewModel.Charts.Configuration;
 
 
 namespace Quest.PowerGUI.ViewModel.Charts

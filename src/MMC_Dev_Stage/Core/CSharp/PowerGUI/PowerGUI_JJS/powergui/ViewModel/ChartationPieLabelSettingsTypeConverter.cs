@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Linq;
 using Infragistics.UltraChart.Resources.Appearance;
 using Infragistics.UltraChart.Shared.Styles;
+using Quest.PowerGUI.ViewModel.Charts.Configuration;
 
 namespace Quest.PowerGUI.ViewModel.Charts
 {
@@ -91,7 +92,7 @@ namespace Quest.PowerGUI.ViewModel.Charts
         [LocalizableDisplayName("Charts_N_DoughnutChart_Labels_FillColor")]
         [LocalizableDescription("Charts_D_DoughnutChart_Labels_FillColor")]
         [Browsable(true)]
-        [DefaultValue(typeof(Color), "Trasnparent")]
+        [DefaultValue(typeof(Color), "Transparent")]
         public Color FillColor
         {
             get
