@@ -12,23 +12,25 @@ namespace Quest.PowerGUI.ViewModel.Charts
     /// item labels are the texts of the rows' first column, series labels the names of the other columns,
     /// and the other way round while the chart swaps rows and columns.
     /// </summary>
-    public abstract class SkipDescriptionBase
+    public class SkipDescriptionBase
     {
-        protected SkipDescriptionBase(UltraChart chart)
-        {
-            Chart = chart;
-        }
+        private readonly UltraChart chart;
+        private readonly bool itemLabels;
 
-        protected UltraChart Chart { get; private set; }
+        private SkipDescriptionBase(UltraChart chart, bool itemLabels)
+        {
+            this.chart = chart;
+            this.itemLabels = itemLabels;
+        }
 
         public static SkipDescriptionBase GetLabelSkipDescription(UltraChart chart)
         {
-            return new ItemSkipDescription(chart);
+            return new SkipDescriptionBase(chart, true);
         }
 
         public static SkipDescriptionBase GetSeriesSkipDescription(UltraChart chart)
         {
-            return new SeriesSkipDescription(chart);
+            return new SkipDescriptionBase(chart, false);
         }
 
         /// <summary>
@@ -36,11 +38,11 @@ namespace Quest.PowerGUI.ViewModel.Charts
         /// </summary>
         public int IndexOf(string label)
         {
-            DataTable data = Chart.DataSource as DataTable;
+            DataTable data = chart.DataSource as DataTable;
             if (data == null)
                 return -1;
             List<string> labels = new List<string>();
-            if (IsItemLabels != Chart.Data.SwapRowsAndColumns)
+            if (itemLabels != chart.Data.SwapRowsAndColumns)
             {
                 foreach (DataRow row in data.Rows)
                     labels.Add(Convert.ToString(row[0]));
@@ -51,32 +53,6 @@ namespace Quest.PowerGUI.ViewModel.Charts
                     labels.Add(data.Columns[i].ColumnName);
             }
             return labels.IndexOf(label);
-        }
-
-        protected abstract bool IsItemLabels { get; }
-
-        private sealed class ItemSkipDescription : SkipDescriptionBase
-        {
-            public ItemSkipDescription(UltraChart chart) : base(chart)
-            {
-            }
-
-            protected override bool IsItemLabels
-            {
-                get { return true; }
-            }
-        }
-
-        private sealed class SeriesSkipDescription : SkipDescriptionBase
-        {
-            public SeriesSkipDescription(UltraChart chart) : base(chart)
-            {
-            }
-
-            protected override bool IsItemLabels
-            {
-                get { return false; }
-            }
         }
     }
 
