@@ -7,12 +7,18 @@ using System.Management.Automation;
 using Quest.PowerGUI;
 using Quest.PowerGUI.Engine.Shell;
 
+// SettingsManager.Current, HostFactory and the chart presets are the application's single instances.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>What the application around the library gives it: the settings file, a dispatcher, result objects.</summary>
 internal static class TestHost
 {
+    /// <summary>Copies tests/Settings.xml into a folder of its own.</summary>
     public static string CopySettings()
     {
-        string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+        string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+        Directory.CreateDirectory(folder);
+        string file = Path.Combine(folder, "Settings.xml");
         File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Settings.xml"), file);
         return file;
     }
