@@ -22,6 +22,18 @@ namespace Quest.PowerGUI.Engine.Shared
         /// <summary>Gets or sets whether no parameter is prompted.</summary>
         public bool NotPrompted { get; set; }
 
+        /// <summary>Gets the number of lines of the script.</summary>
+        public int LinesCount
+        {
+            get { return _script.Split('\n').Length; }
+        }
+
+        /// <summary>Gets the parameters as they follow the command in a script.</summary>
+        public string ToHistory()
+        {
+            return string.Concat(Parameters.Where(p => p.ValueToString(false).Length > 0).Select(p => " -" + p.Name + ":" + p.ValueToString(true)));
+        }
+
         /// <summary>Makes a copy with copies of the parameters.</summary>
         public object Clone()
         {

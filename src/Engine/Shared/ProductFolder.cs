@@ -1,4 +1,4 @@
-using System.IO;
+using System;
 
 namespace Quest.PowerGUI.Engine.Shared
 {
@@ -7,10 +7,20 @@ namespace Quest.PowerGUI.Engine.Shared
     /// </summary>
     public static class ProductFolder
     {
-        /// <summary>Gets the installation folder.</summary>
+        /// <summary>Gets the installation folder: the folder of the application.</summary>
         public static string ExecuteFolder
         {
-            get { return Path.GetDirectoryName(typeof(ProductFolder).Assembly.Location); }
+            get { return AppDomain.CurrentDomain.BaseDirectory; }
+        }
+
+        /// <summary>
+        /// The names of the product's configuration files.
+        /// </summary>
+        public static class SpecialFile
+        {
+            /// <summary>The types configuration: the property that identifies the objects of a type.</summary>
+            public const string CFG_TYPES_NAME = "Types.xml";
+            public const string OLD_CFG_TYPES_NAME = "Types.config";
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.IO;
 using System.Linq;
 using System.Xml;
 using Quest.PowerGUI.Engine.Shell;
@@ -30,6 +31,17 @@ namespace Quest.PowerGUI.Engine.Shared
         #endregion
 
         #region Files
+
+        /// <summary>
+        /// Determines whether the file exists; a file that exists only under its legacy name
+        /// is first copied to the current name.
+        /// </summary>
+        public static bool FileExists(string path, string legacyPath)
+        {
+            if (!File.Exists(path) && File.Exists(legacyPath))
+                File.Copy(legacyPath, path);
+            return File.Exists(path);
+        }
 
         /// <summary>Loads a configuration tree from an XML file.</summary>
         public T LoadFrom<T>(string path) where T : class

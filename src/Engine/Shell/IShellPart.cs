@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using Quest.PowerGUI.Engine.Shared;
 using Quest.PowerGUI.Interfaces;
 
 namespace Quest.PowerGUI.Engine.Shell
@@ -16,5 +18,7 @@ namespace Quest.PowerGUI.Engine.Shell
     /// </summary>
     public interface IShellPart : IHostPart
     {
+        /// <summary>Runs the script on the input objects and returns its output.</summary>
+        IList<MonadObject> Invoke(MonadScriptBlock script, IList<MonadObject> input);
     }
 }

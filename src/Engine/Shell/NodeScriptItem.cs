@@ -30,6 +30,7 @@ namespace Quest.PowerGUI.Engine.Shell
             ListTypes = new List<string>();
             SupportedUI = SupportedUI.All;
             Links = new List<NodeScriptItem>();
+            Filters = new List<MonadFilter>();
         }
 
         /// <summary>Makes a copy of the item, with the same ID.</summary>
@@ -85,6 +86,11 @@ namespace Quest.PowerGUI.Engine.Shell
 
         /// <summary>Gets or sets whether the input is the user's selection.</summary>
         public bool IsSelectedObjects { get; set; }
+
+        public IList<MonadFilter> Filters { get; private set; }
+
+        /// <summary>Gets or sets the sort command that is still to be written to the history.</summary>
+        public string SortCommand { get; set; }
         #endregion
 
         #region XML

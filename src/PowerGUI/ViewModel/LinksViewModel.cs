@@ -193,7 +193,7 @@ namespace Quest.PowerGUI.ViewModel
             }
             else if (propertyName == "ChartPresetID" && !object.ReferenceEquals(nsi, referenceItem))
             {
-                nsi.ResultView = referenceItem.ResultView;
+                nsi.ChartPresetID = referenceItem.ChartPresetID;
             }
         }
         #endregion

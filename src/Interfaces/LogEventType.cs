@@ -1,0 +1,10 @@
+namespace Quest.PowerGUI.Interfaces
+{
+    /// <summary>
+    /// The kinds of log entries.
+    /// </summary>
+    public enum LogEventType
+    {
+        Error
+    }
+}

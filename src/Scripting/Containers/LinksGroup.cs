@@ -1,0 +1,8 @@
+namespace Quest.PowerGUI.Scripting
+{
+    public class LinksGroup : PaneGroup
+    {
+        public LinksGroup() { }
+        public override void UpdateGroup(IContainer cont) { }
+    }
+}
