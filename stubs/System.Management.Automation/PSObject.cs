@@ -22,6 +22,11 @@ namespace System.Management.Automation
 
         private readonly object _baseObject;
 
+        public object BaseObject
+        {
+            get { return _baseObject; }
+        }
+
         public Collection<string> TypeNames { get; private set; }
 
         public PSPropertyInfoCollection Properties { get; private set; }

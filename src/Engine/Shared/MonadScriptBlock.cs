@@ -26,7 +26,7 @@ namespace Quest.PowerGUI.Engine.Shared
         public object Clone()
         {
             MonadScriptBlock copy = (MonadScriptBlock)MemberwiseClone();
-            copy.Parameters = Parameters.Select(p => new MonadCommandParameter(p.Name, p.Value, p.SysType) { Prompted = p.Prompted }).ToList();
+            copy.Parameters = Parameters.Select(p => new MonadCommandParameter(p.Name, p.Value, p.TypeName) { Prompted = p.Prompted }).ToList();
             return copy;
         }
 

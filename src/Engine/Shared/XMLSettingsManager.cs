@@ -95,7 +95,7 @@ namespace Quest.PowerGUI.Engine.Shared
                 {
                     XmlElement parameterElement = AppendText(element, ParameterElement, parameter.ValueToString(false));
                     SetAttribute(parameterElement, "Name", parameter.Name);
-                    SetAttribute(parameterElement, "Type", parameter.SysType.FullName);
+                    SetAttribute(parameterElement, "Type", parameter.TypeName);
                     SetAttribute(parameterElement, "Prompted", parameter.Prompted);
                 }
             }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Quest.PowerGUI.Interfaces;
 
 namespace Quest.PowerGUI.Engine.Shell
@@ -16,5 +17,10 @@ namespace Quest.PowerGUI.Engine.Shell
     /// </summary>
     public interface IShellPart : IHostPart
     {
+        /// <summary>Gets the metadata of the cmdlets loaded in the shell.</summary>
+        IEnumerable<MonadCommandInfo> GetCommands();
+
+        /// <summary>Gets the names of the WMI classes in a WMI namespace.</summary>
+        IEnumerable<string> GetWMIClasses(string wmiNamespace);
     }
 }

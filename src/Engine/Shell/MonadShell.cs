@@ -7,5 +7,11 @@ namespace Quest.PowerGUI.Engine.Shell
     {
         /// <summary>The key of a result column's extended property that holds its objects.</summary>
         public static readonly string MonadObjectsKey = "MonadObjects";
+
+        /// <summary>Refreshes the cmdlet metadata after the snap-ins or modules have changed.</summary>
+        public static void ImportCommands(SettingsManager settings)
+        {
+            MonadCommandFactory.ImportCommands();
+        }
     }
 }
