@@ -31,14 +31,14 @@ namespace Quest.PowerGUI.Engine.Shared
         /// <summary>Gets the parameters as they follow the command in a script.</summary>
         public string ToHistory()
         {
-            return string.Concat(Parameters.Where(p => p.ValueToString(false).Length > 0).Select(p => " -" + p.Name + ":" + p.ValueToString(true)));
+            return string.Concat(Parameters.Where(p => p.ValueToString(true).Length > 0).Select(p => " -" + p.Name + ":" + p.ValueToString(true)));
         }
 
         /// <summary>Makes a copy with copies of the parameters.</summary>
         public object Clone()
         {
             MonadScriptBlock copy = (MonadScriptBlock)MemberwiseClone();
-            copy.Parameters = Parameters.Select(p => new MonadCommandParameter(p.Name, p.Value, p.SysType) { Prompted = p.Prompted }).ToList();
+            copy.Parameters = Parameters.Select(p => new MonadCommandParameter(p.Name, p.Value, p.TypeName) { Prompted = p.Prompted }).ToList();
             return copy;
         }
 

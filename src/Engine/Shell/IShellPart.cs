@@ -20,5 +20,11 @@ namespace Quest.PowerGUI.Engine.Shell
     {
         /// <summary>Runs the script on the input objects and returns its output.</summary>
         IList<MonadObject> Invoke(MonadScriptBlock script, IList<MonadObject> input);
+
+        /// <summary>Gets the metadata of the cmdlets loaded in the shell.</summary>
+        IEnumerable<MonadCommandInfo> GetCommands();
+
+        /// <summary>Gets the names of the WMI classes in a WMI namespace.</summary>
+        IEnumerable<string> GetWMIClasses(string wmiNamespace);
     }
 }

@@ -26,5 +26,11 @@ namespace Quest.PowerGUI.Engine.Shell
             return containsErrorRecord == null || containsErrorRecord.ErrorRecord == null
                 ? null : new MonadCustomErrorDetails(containsErrorRecord.ErrorRecord);
         }
+
+        /// <summary>Refreshes the cmdlet metadata after the snap-ins or modules have changed.</summary>
+        public static void ImportCommands(SettingsManager settings)
+        {
+            MonadCommandFactory.ImportCommands();
+        }
     }
 }
