@@ -75,6 +75,12 @@ namespace Quest.PowerGUI
         }
 
         public ILogger Logger { get; private set; }
+
+        /// <summary>Gets the configuration folder: the folder of the settings file.</summary>
+        internal string ConfigFolder
+        {
+            get { return Path.GetDirectoryName(Path.GetFullPath(_fileName)); }
+        }
         #endregion
 
         #region Items

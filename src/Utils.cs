@@ -25,5 +25,27 @@ namespace Quest.PowerGUI
         {
             return new List<T>(list);
         }
+
+        /// <summary>Tells whether two items are equal.</summary>
+        public delegate bool Compare<T>(T x, T y);
+
+        /// <summary>Determines whether two lists have the same count and pairwise equal items.</summary>
+        public static bool IsListEquals<T>(IList<T> x, IList<T> y, Compare<T> compare)
+        {
+            if (x.Count != y.Count)
+                return false;
+            for (int i = 0; i < x.Count; i++)
+            {
+                if (!compare(x[i], y[i]))
+                    return false;
+            }
+            return true;
+        }
+
+        /// <summary>Determines whether two sequences hold equal items in the same order.</summary>
+        public static bool CompareTo<T>(IEnumerable<T> x, IEnumerable<T> y)
+        {
+            return x.SequenceEqual(y);
+        }
     }
 }

@@ -31,4 +31,6 @@ namespace Infragistics.UltraChart.Shared.Styles
     public enum AxisSeriesLabelFormat { SeriesLabel, Custom }
 
     public enum ColorModels { CustomLinear, CustomRandom, PureRandom }
+
+    public enum ChartType { ColumnChart, LineChart, StackColumnChart, DoughnutChart, ScatterChart }
 }

@@ -28,6 +28,11 @@ namespace Infragistics.Win.UltraWinChart
 
         #region Appearance
 
+        /// <summary>
+        /// The kind of chart drawn from the data.
+        /// </summary>
+        public Infragistics.UltraChart.Shared.Styles.ChartType ChartType { get; set; }
+
         public ChartGridAppearance Axis { get; }
         public ColorAppearance ColorModel { get; } = new ColorAppearance();
         public ColumnChartAppearance ColumnChart { get; } = new ColumnChartAppearance();

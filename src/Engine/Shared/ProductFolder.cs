@@ -12,5 +12,13 @@ namespace Quest.PowerGUI.Engine.Shared
         {
             get { return Path.GetDirectoryName(typeof(ProductFolder).Assembly.Location); }
         }
+
+        /// <summary>
+        /// The names of the product's folders under its configuration folder.
+        /// </summary>
+        public static class SpecialFolder
+        {
+            public const string ChartPresets = "ChartPresets";
+        }
     }
 }

@@ -348,7 +348,7 @@ namespace Quest.PowerGUI.ViewModel
         IContainer CreateSerializedContainer(IContainer parent, Guid id, string name, string type)
         {
             IContainer container = new ContainerItem<string>();
-            container.ID = id;
+            container.ID = id == Guid.Empty ? Guid.NewGuid() : id;
             container.Name = name;
             container.Type = type;
             ((IContainsParentID)container).ParentID = ((IIDItem)parent).ID.ToString();
