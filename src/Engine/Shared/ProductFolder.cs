@@ -22,5 +22,13 @@ namespace Quest.PowerGUI.Engine.Shared
             public const string CFG_TYPES_NAME = "Types.xml";
             public const string OLD_CFG_TYPES_NAME = "Types.config";
         }
+
+        /// <summary>
+        /// The names of the product's folders under its configuration folder.
+        /// </summary>
+        public static class SpecialFolder
+        {
+            public const string ChartPresets = "ChartPresets";
+        }
     }
 }
