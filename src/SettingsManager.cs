@@ -161,7 +161,7 @@ namespace Quest.PowerGUI
             return GetPart(ID_DELETED, true);
         }
 
-        private IContainer GetPart(Guid partId, bool create)
+        internal IContainer GetPart(Guid partId, bool create)
         {
             foreach (IItem part in _root.Items)
             {

@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using Quest.PowerGUI.Engine.Shell;
 
 namespace Quest.PowerGUI
 {
@@ -18,6 +20,72 @@ namespace Quest.PowerGUI
         public static IEnumerable<T> EnsureGetSubItems<T>(this IContainer container)
         {
             return container == null ? Enumerable.Empty<T>() : Ensure(container.Items).OfType<T>();
+        }
+
+        /// <summary>Gets the children of a container; none for a null container.</summary>
+        public static IEnumerable<IItem> EnsureGetSubItems(this IContainer container)
+        {
+            return container.EnsureGetSubItems<IItem>();
+        }
+
+        /// <summary>Visits the item and all the items under it.</summary>
+        public static void TreeWalk(this IItem root, Action<IItem> action)
+        {
+            if (root == null)
+                return;
+            action(root);
+            foreach (IItem item in (root as IContainer).EnsureGetSubItems().ToList())
+                item.TreeWalk(action);
+        }
+
+        /// <summary>Visits the items under root and removes those for which the predicate is true.</summary>
+        public static void TreeWalkToDelete(this IItem root, Func<IItem, bool> predicate)
+        {
+            IContainer container = root as IContainer;
+            if (container == null)
+                return;
+            for (int i = container.Items.Count - 1; i >= 0; i--)
+            {
+                if (predicate(container.Items[i]))
+                    container.Items.RemoveAt(i);
+                else
+                    container.Items[i].TreeWalkToDelete(predicate);
+            }
+        }
+
+        /// <summary>Visits the items under root together with their parents.</summary>
+        public static void ForeachChild(this IContainer root, Action<IItem, IContainer> action)
+        {
+            foreach (IItem item in root.EnsureGetSubItems().ToList())
+            {
+                action(item, root);
+                if (item is IContainer)
+                    ((IContainer)item).ForeachChild(action);
+            }
+        }
+
+        /// <summary>Determines whether the item is a navigation node.</summary>
+        public static bool IsNodeBaseObject(this IItem item)
+        {
+            return item is NodeScriptItem;
+        }
+
+        public static void RemovePPID(this IItem item, Guid powerPackId)
+        {
+            item.PowerPackIDs.Remove(powerPackId);
+        }
+
+        /// <summary>Puts the items in front of the list.</summary>
+        public static void AddToFirst<T>(this List<T> list, IEnumerable<T> items)
+        {
+            list.InsertRange(0, items);
+        }
+
+        /// <summary>Reads a version; 0.0 for a text that is no version.</summary>
+        public static Version StringToVersion(this string text)
+        {
+            Version version;
+            return Version.TryParse(text, out version) ? version : new Version();
         }
 
         /// <summary>Copies a list.</summary>

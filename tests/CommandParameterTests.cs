@@ -14,36 +14,11 @@ using Xunit;
 
 public class CommandParameterTests
 {
-    private const string Switch = "System.Management.Automation.SwitchParameter";
-
-    /// <summary>The caller's shell part: the cmdlets it has loaded and the WMI classes it sees.</summary>
-    private class Shell : IShellPart
-    {
-        public Guid ID
-        {
-            get { return SettingsManager.ID_SHELLPART; }
-        }
-
-        public IEnumerable<MonadCommandInfo> GetCommands()
-        {
-            return new[] { new MonadCommandInfo(true, "Get-Thing", null, null, new[] {
-                Info("Name", "System.String"), Info("Count", "System.Int32"), Info("Force", Switch), Info("Password", "System.Security.SecureString") }) };
-        }
-
-        public IEnumerable<string> GetWMIClasses(string wmiNamespace)
-        {
-            return wmiNamespace == "root" ? new[] { "Win32_Process", "Win32_Service" } : new string[0];
-        }
-
-        public IList<MonadObject> Invoke(MonadScriptBlock script, IList<MonadObject> input)
-        {
-            throw new NotSupportedException();
-        }
-    }
+    private const string Switch = TestHost.Switch;
 
     public CommandParameterTests()
     {
-        HostFactory.RegisterPart(new Shell());
+        HostFactory.RegisterPart(new TestHost.Shell());
         MonadShell.ImportCommands(null);
     }
 

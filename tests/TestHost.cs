@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Management.Automation;
 using Quest.PowerGUI;
+using Quest.PowerGUI.Engine.Shared;
 using Quest.PowerGUI.Engine.Shell;
 
 // SettingsManager.Current, HostFactory and the chart presets are the application's single instances.
@@ -50,6 +51,39 @@ internal static class TestHost
         public void SendMessage(HostPartEventArgs e)
         {
             Sent.Add(e);
+        }
+    }
+
+    public const string Switch = "System.Management.Automation.SwitchParameter";
+
+    /// <summary>The caller's shell part: its cmdlets, WMI classes and registered snap-ins and modules.</summary>
+    internal class Shell : IShellPart
+    {
+        public readonly List<string> Configured = new List<string>();
+
+        public Guid ID { get { return SettingsManager.ID_SHELLPART; } }
+
+        public IList<MonadObject> Invoke(MonadScriptBlock script, IList<MonadObject> input) { throw new NotSupportedException(); }
+
+        public IEnumerable<MonadCommandInfo> GetCommands()
+        {
+            return new[] { new MonadCommandInfo(true, "Get-Thing", null, null, new[] { "System.String", "System.Int32", Switch, "System.Security.SecureString" }
+                .Zip(new[] { "Name", "Count", "Force", "Password" }, (type, name) => new MonadCommandParameterInfo(name, type, name + " help")).ToArray()) };
+        }
+
+        public IEnumerable<string> GetWMIClasses(string wmiNamespace)
+        {
+            return wmiNamespace == "root" ? new[] { "Win32_Process", "Win32_Service" } : new string[0];
+        }
+
+        public List<SnapinInfo> GetModulesSnapins(bool includeModules, ScriptParameters parameters)
+        {
+            return new List<SnapinInfo> { new SnapinInfo("ProcessTools", SnapinType.Module, "/modules/ProcessTools") };
+        }
+
+        public void ConfigureSnapinModule(IEnumerable<SnapinInfo> snapins, ScriptParameters parameters)
+        {
+            Configured.AddRange(snapins.Select(s => s.Name));
         }
     }
 }

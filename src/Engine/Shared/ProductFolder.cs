@@ -29,6 +29,9 @@ namespace Quest.PowerGUI.Engine.Shared
         public static class SpecialFolder
         {
             public const string ChartPresets = "ChartPresets";
+
+            /// <summary>The script files that power packs install, in a folder per power pack.</summary>
+            public const string Scripts = "Scripts";
         }
     }
 }

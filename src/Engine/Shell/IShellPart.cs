@@ -26,5 +26,11 @@ namespace Quest.PowerGUI.Engine.Shell
 
         /// <summary>Gets the names of the WMI classes in a WMI namespace.</summary>
         IEnumerable<string> GetWMIClasses(string wmiNamespace);
+
+        /// <summary>Gets the registered snap-ins, and the available modules when includeModules is set.</summary>
+        List<SnapinInfo> GetModulesSnapins(bool includeModules, ScriptParameters parameters);
+
+        /// <summary>Loads the snap-ins and modules into the shell.</summary>
+        void ConfigureSnapinModule(IEnumerable<SnapinInfo> snapins, ScriptParameters parameters);
     }
 }
