@@ -132,6 +132,20 @@ public class ActionsViewModelTests
     }
 
     [Fact]
+    public void SentMessagesCarryTheirItems()
+    {
+        ActionsViewModel actions = Load();
+        UpdateLinkInfo update = new UpdateLinkInfo();
+        actions.SendBuildActions(actions.Commands);
+        actions.SendLinkUpdate(update);
+        actions.SendRemoveAction(actions.Commands.Items[0]);
+        Assert.Same(actions.Commands, _dispatcher.Sent[0].Data["buildActionsKey_e94f9481-8377-4213-8a91-d1080894c0b5"]);
+        Assert.Same(update, _dispatcher.Sent[1].Data["UpdateLink_DE1A2533-F08A-4fef-8389-CDAF7410D7A8"]);
+        Assert.Same(actions.Commands.Items[0], _dispatcher.Sent[2].Data["RemovingObject_32E20DD9-F7B1-4239-A440-2B6D5CBF8591"]);
+        Assert.Equal(new[] { SettingsManager.ID_RESULTPART, SettingsManager.ID_RESULTPART, Guid.Empty }, _dispatcher.Sent.Select(e => e.Target));
+    }
+
+    [Fact]
     public void DefaultActionIsStoredForTheTypeAndCleared()
     {
         for (int i = 0; i < 3; i++)

@@ -9,14 +9,11 @@ namespace Quest.PowerGUI.Scripting
     /// </summary>
     public abstract class Item
     {
+        /// <param name="part">The part of the main window that shows the item.</param>
         protected Item(IViewPart part)
         {
-            Part = part;
             ChildItems = new List<Item>();
         }
-
-        /// <summary>Gets the part of the main window that shows the item.</summary>
-        protected IViewPart Part { get; private set; }
 
         public abstract string Name { get; set; }
         public abstract string Icon { set; }

@@ -7,16 +7,10 @@ namespace Quest.PowerGUI.Scripting
     /// </summary>
     public class ApplicationPane
     {
+        /// <param name="main">The part of the main window that shows the pane.</param>
+        /// <param name="partId">The ID of the pane's host part.</param>
         public ApplicationPane(IViewPart main, Guid partId)
         {
-            Main = main;
-            PartID = partId;
         }
-
-        /// <summary>Gets the part of the main window that shows the pane.</summary>
-        protected IViewPart Main { get; private set; }
-
-        /// <summary>Gets the ID of the pane's host part.</summary>
-        protected Guid PartID { get; private set; }
     }
 }
