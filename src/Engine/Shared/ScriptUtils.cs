@@ -9,7 +9,7 @@ namespace Quest.PowerGUI.Engine.Shared
     public static class ScriptUtils
     {
         /// <summary>Gets the folder of the script files of a power pack.</summary>
-        internal static string GetScriptsFolder(Guid powerPackId)
+        private static string GetScriptsFolder(Guid powerPackId)
         {
             return Path.Combine(SettingsManager.Current.ConfigFolder, ProductFolder.SpecialFolder.Scripts, powerPackId.ToString());
         }

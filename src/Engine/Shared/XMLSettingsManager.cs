@@ -131,7 +131,7 @@ namespace Quest.PowerGUI.Engine.Shared
             MonadScriptBlock script = commandElement != null
                 ? new MonadCommand(commandElement.InnerText)
                 : new MonadScriptBlock(scriptElement.InnerText);
-            foreach (XmlElement parameterElement in element.ChildNodes.OfType<XmlElement>().Where(child => child.Name == ParameterElement))
+            foreach (XmlElement parameterElement in GetElements(element, ParameterElement))
             {
                 MonadCommandParameter parameter = new MonadCommandParameter(
                     GetAttribute<string>(parameterElement, "Name"),
@@ -171,7 +171,12 @@ namespace Quest.PowerGUI.Engine.Shared
 
         internal static IEnumerable<string> GetTexts(XmlElement element, string name)
         {
-            return element.ChildNodes.OfType<XmlElement>().Where(child => child.Name == name).Select(child => child.InnerText).ToList();
+            return GetElements(element, name).Select(child => child.InnerText).ToList();
+        }
+
+        private static IEnumerable<XmlElement> GetElements(XmlElement element, string name)
+        {
+            return element.ChildNodes.OfType<XmlElement>().Where(child => child.Name == name);
         }
         #endregion
     }
