@@ -28,19 +28,19 @@ public class PowerPackTests
         HostFactory.RegisterPart(_shell);
     }
 
-    /// <summary>Writes a power pack file: navigation nodes, an action in the General category, an icon, a script.</summary>
+    /// <summary>Writes a power pack file: the snap-in it needs (none when null), navigation nodes, an action in the General category, an icon, a script.</summary>
     private string Pack(Guid id, string version, string nodes, string snapin = "ProcessTools", string type = "Module", string preset = "")
     {
         string file = Path.Combine(Path.GetDirectoryName(_file), id + version + ".powerpack");
-        File.WriteAllText(file, string.Format(@"<Container ID='{0}' Name='Pack {0}' Type='{1}'>
-  <Value><Container ID='{2}'><Item Name='{3}' Type='{4}' /></Container></Value>
-  <Container ID='{5}'>{6}</Container>
-  <Container ID='{7}'><Node ID='{8}' Name='General'><Node ID='{0}' Name='Action of {0}'><Script>$input</Script></Node></Node></Container>
-  <Container ID='{9}'><Item Name='System.Int32' Value='Int32.png' /></Container>
+        File.WriteAllText(file, string.Format(@"<Container ID='{0}' Name='Pack {0}' Type='{1}'>{2}
+  <Container ID='{3}'>{4}</Container>
+  <Container ID='{5}'><Node ID='{6}' Name='General'><Node ID='{0}' Name='Action of {0}'><Script>$input</Script></Node></Node></Container>
+  <Container ID='{7}'><Item Name='System.Int32' Value='Int32.png' /></Container>
   <Container Name='Scripts'><Item Name='Tools.ps1' Value='function Get-Top {{ }}' /></Container>
-  {10}
-</Container>", id, version, SettingsManager.ID_SNAPINREFERENCES, snapin, type, SettingsManager.ID_NAVIGATIONPART, nodes,
-            SettingsManager.ID_ACTIONPART, General, SettingsManager.ID_TYPE2ICONSPART,
+  {8}
+</Container>", id, version,
+            snapin == null ? "" : string.Format("<Value><Container ID='{0}'><Item Name='{1}' Type='{2}' /></Container></Value>", SettingsManager.ID_SNAPINREFERENCES, snapin, type),
+            SettingsManager.ID_NAVIGATIONPART, nodes, SettingsManager.ID_ACTIONPART, General, SettingsManager.ID_TYPE2ICONSPART,
             preset.Length == 0 ? "" : "<Container Name='ChartPresets'><Item Value='" + SecurityElement.Escape(preset) + "' /></Container>"));
         return file;
     }
@@ -90,7 +90,7 @@ public class PowerPackTests
         Assert.Equal(new[] { PackA }, node.PowerPackIDs);
         IContainer general = (IContainer)SettingsManager.GetItem(General, (IContainer)saved[SettingsManager.ID_ACTIONPART]);
         Assert.Equal(new[] { "Double", "Export to CSV", "Ping", "Action of " + PackA }, general.Items.Select(a => a.Name));
-        Assert.Equal(new[] { PackA }, general.PowerPackIDs);
+        Assert.Empty(general.PowerPackIDs);
         Assert.Equal(new[] { "ProcessTools" }, _shell.Configured);
         Assert.Equal(new[] { "ProcessTools" }, ConfigUtils.GetLoadedSnapins(saved).Select(s => s.Name));
         Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(_file), "Scripts", PackA.ToString(), "Tools.ps1")));
@@ -137,18 +137,20 @@ public class PowerPackTests
     public void RemoveClearsThePowerPackOut()
     {
         PowerpackController.SilentImport(_settings, _shell, Pack(PackA, "1.0", Node(Processes, "Processes", "Get-Process")));
-        PowerpackController.SilentImport(_settings, _shell, Pack(PackB, "1.0", ""));
+        Assert.True(PowerpackController.SilentImport(_settings, _shell, Pack(PackB, "1.0", "", null)));
         IContainer entry = (IContainer)SettingsManager.GetItem(PackA, _settings.GetPowerPackContainer());
         PowerpackController.Remove(_settings, entry);
 
         SettingsManager saved = new SettingsManager(_file);
         Assert.Equal(new[] { PackB }, PowerpackController.LoadPowerpacksInfo(saved).Select(p => p.ID));
         Assert.Equal(new[] { "Pack " + PackA }, ((IContainer)saved[SettingsManager.ID_DELETED]).Items.Select(i => i.Name));
-        IContainer general = (IContainer)SettingsManager.GetItem(General, (IContainer)saved[SettingsManager.ID_ACTIONPART]);
-        Assert.Equal(new[] { PackB }, general.PowerPackIDs);
-        Assert.DoesNotContain(general.Items, a => a.ID == PackA);
         Assert.Empty(SettingsManager.GetItem(Processes, (IContainer)saved[SettingsManager.ID_NAVIGATIONPART]).PowerPackIDs);
         Assert.Equal(new[] { PackB }, ((IContainer)saved[SettingsManager.ID_TYPE2ICONSPART]).Items.Single(i => i.Name == "System.Int32").PowerPackIDs);
         Assert.False(Directory.Exists(Path.Combine(Path.GetDirectoryName(_file), "Scripts", PackA.ToString())));
+
+        // the user's category outlives the packs that added actions to it
+        PowerpackController.Remove(_settings, (IContainer)SettingsManager.GetItem(PackB, _settings.GetPowerPackContainer()));
+        IContainer general = (IContainer)SettingsManager.GetItem(General, Part(SettingsManager.ID_ACTIONPART));
+        Assert.Equal(new[] { "Double", "Export to CSV", "Ping" }, general.Items.Select(a => a.Name));
     }
 }

@@ -34,8 +34,11 @@ namespace Quest.PowerGUI.Engine.Shared
             {
                 snapin = null;
             }
-            if (snapin == null)
+            if (snapin == null || snapin.ID == Guid.Empty || String.IsNullOrEmpty(snapin.Type))
+            {
+                snapin = null;
                 return;
+            }
 
             NewPowerPackInfo = new PowerPackInformation(snapin);
             IContainer installed = (IContainer)SettingsManager.GetItem(snapin.ID, settings.GetPowerPackContainer());
@@ -80,7 +83,7 @@ namespace Quest.PowerGUI.Engine.Shared
 
             IContainer powerPacks = _settings.GetPowerPackContainer();
             SettingsManager.RemoveItemByID(snapin.ID, powerPacks);
-            ContainerItem<IContainer> entry = new ContainerItem<IContainer> { ID = snapin.ID, Name = snapin.Name, Type = snapin.Type, Value = snapin.Value as IContainer };
+            IContainer entry = new ContainerItem<IContainer> { ID = snapin.ID, Name = snapin.Name, Type = snapin.Type, Value = snapin.Value as IContainer };
             powerPacks.Items.Add(_settings.Serialize(entry));
 
             snapin.TreeWalk(item =>
@@ -114,12 +117,14 @@ namespace Quest.PowerGUI.Engine.Shared
         /// <summary>
         /// Adds the items of the power pack that the settings part does not hold; updates those it holds
         /// in place; collects those the user has moved elsewhere, with the way to put them back.
+        /// A container that belongs to no power pack keeps its own values and gets only the new children;
+        /// an item without an ID is found by its Name in the same container.
         /// </summary>
         private void Merge(IContainer from, IContainer to, IContainer part, List<IItem> moved, List<Action> restore)
         {
             foreach (IItem item in from.Items)
             {
-                IItem existing = SettingsManager.GetItem(item.ID, part);
+                IItem existing = item.ID == Guid.Empty ? to.Items.FirstOrDefault(i => i.Name == item.Name) : SettingsManager.GetItem(item.ID, part);
                 IItem stored = _settings.Serialize(item);
                 int index = existing == null ? -1 : to.Items.IndexOf(existing);
                 IContainer container = item as IContainer;
@@ -136,15 +141,22 @@ namespace Quest.PowerGUI.Engine.Shared
                         to.Items.Add(stored);
                     });
                 }
-                else if (container != null && container.Items.Count > 0)
+                else if (container != null && container.Items.Count > 0 && existing.PowerPackIDs.Count == 0)
                 {
-                    existing.PowerPackIDs.AddRange(item.PowerPackIDs.Except(existing.PowerPackIDs));
                     Merge(container, (IContainer)existing, part, moved, restore);
                 }
                 else
                 {
                     stored.PowerPackIDs.AddRange(existing.PowerPackIDs.Except(stored.PowerPackIDs));
                     to.Items[index] = stored;
+                    if (container != null && container.Items.Count > 0)
+                    {
+                        IContainer updated = (IContainer)stored;
+                        updated.Items.Clear();
+                        foreach (IItem child in ((IContainer)existing).Items)
+                            updated.Items.Add(child);
+                        Merge(container, updated, part, moved, restore);
+                    }
                 }
             }
         }
