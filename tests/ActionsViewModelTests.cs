@@ -193,13 +193,16 @@ public class ActionsViewModelTests
     public void ChangesOnCopiesOfAnActionAreStored()
     {
         ActionsViewModel actions = Load();
+        ActionsViewModel other = Load();
         actions.TurnItemPropertyChanged(false);
+        other.TurnItemPropertyChanged(false);
         IItem stored = Args(actions, "Text", "Trim").ExecutedItem;
         NodeScriptItem copy = new NodeScriptItem((NodeScriptItem)stored);
         Guid preset = Guid.NewGuid();
         copy.ResultView = "<Columns />";
         copy.ChartPresetID = preset;
         actions.TurnItemPropertyChanged(true);
+        other.TurnItemPropertyChanged(true);
         copy.ResultView = "<Other />";
 
         stored = Args(Load(), "Text", "Trim").ExecutedItem;

@@ -301,5 +301,10 @@ public class ChartPresetTests : IDisposable
         Assert.Same(lines, charts.CurrentPreset);
         Assert.Equal(2, charts.ChartDataSource.Count);
         Assert.Null(charts.UltraChart.DataSource);
+
+        // changing or deleting one of them in the results leaves the empty chart as it is
+        charts.ChartDataSource[0] = objects[1].InternalObject;
+        charts.ChartDataSource.RemoveAt(0);
+        Assert.Null(charts.UltraChart.DataSource);
     }
 }

@@ -120,8 +120,9 @@ public class ChartSettingsTests
         ChartAxisSeriesAsLabelsSettings series = new ChartAxisSeriesAsLabelsSettings(chart.Axis.X, AxisType.X, appearance);
         ChartAxisSeriesLabelAppearance labels = series.Labels;
         DataTable data = new DataTable();
-        foreach (string column in new[] { "Name", "CPU", "Handles", "Memory" })
-            data.Columns.Add(column);
+        data.Columns.Add("Name");
+        foreach (string row in new[] { "CPU", "Handles", "Memory" })
+            data.Rows.Add(row);
         chart.DataSource = data;
 
         Assert.Equal(new[] { "SeriesLabels.SkipValue" }, Changes(series, () => Grid(labels)["SkipValue"].SetValue(labels, 2u)));
@@ -149,9 +150,9 @@ public class ChartSettingsTests
         ChartAxisLabelAppearenceSettingsEx skip = new ChartAxisLabelAppearenceSettingsEx(chart.Axis.Y, AxisType.Y, appearance);
         DataTable data = new DataTable();
         data.Columns.Add("Name");
-        data.Columns.Add("CPU", typeof(double));
         foreach (string name in new[] { "a", "b", "c", "d" })
-            data.Rows.Add(name, 1.0);
+            data.Columns.Add(name, typeof(double));
+        data.Rows.Add("CPU", 1.0, 2.0, 3.0, 4.0);
         chart.DataSource = data;
         Grid(skip.Labels)["SkipValue"].SetValue(skip.Labels, 3u);
 
@@ -229,11 +230,17 @@ public class ChartSettingsTests
         PropertyDescriptor margins = Grid(settings)["Margins"];
         ChartMarginsAppearance old = (ChartMarginsAppearance)Get(settings, "Margins");
         Assert.Equal(DefaultConstants.D_LegendMargins.Top, ((ChartMarginsAppearance)margins.Attributes.OfType<DefaultValueAttribute>().Single().Value).Top);
-        Hashtable values = new Hashtable { { "Bottom", old.Bottom }, { "Left", 12 }, { "Right", old.Right }, { "Top", old.Top } };
+        Hashtable values = new Hashtable { { "Bottom", old.Bottom }, { "Left", 12 }, { "Right", old.Right }, { "Top", 9 } };
         object edited = margins.Converter.CreateInstance(null, values);
-        Assert.Equal(new[] { "PropertySource.Legend.Margins.Left" }, Changes(settings, () => Set(settings, "Margins", edited)));
+        Assert.Equal(new[] { "PropertySource.Legend.Margins.Left", "PropertySource.Legend.Margins.Top" }, Changes(settings, () => Set(settings, "Margins", edited)));
         Assert.Equal(12, chart.Legend.Margins.Left);
+        Assert.Equal(9, chart.Legend.Margins.Top);
         Assert.Empty(Changes(settings, () => Set(settings, "Margins", edited)));
+
+        // the grid's Reset puts back every side
+        margins.ResetValue(((ICustomTypeDescriptor)settings).GetPropertyOwner(margins));
+        Assert.Equal(DefaultConstants.D_LegendMargins.Left, chart.Legend.Margins.Left);
+        Assert.Equal(DefaultConstants.D_LegendMargins.Top, chart.Legend.Margins.Top);
     }
 
     [Fact]

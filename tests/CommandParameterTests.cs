@@ -85,6 +85,7 @@ public class CommandParameterTests
         var wmi = Presenter<WMIClassesCommandParameterPresenter>("System.String", null, "Get-WmiObject");
         Assert.Equal(new[] { "Win32_Process", "Win32_Service" }, Displays(wmi));
         Presenter<StringCommandParameterPresenter>("System.String", null, "Get-Process");
+        Presenter<StringCommandParameterPresenter>("");
     }
 
     [Fact]

@@ -66,13 +66,15 @@ public class LinksAndLogTests
     {
         LinksViewModel links = new LinksViewModel();
         NodeScriptItem link = Link("Processes");
-        NodeScriptItem copy = new NodeScriptItem(link) { ResultView = "<Columns />", ChartPresetID = Guid.NewGuid() };
-        links.ChangeLinkProperty(link, copy, "ChartPresetID");
+        NodeScriptItem copy = new NodeScriptItem(link);
+        links.Links = new[] { link, copy, Link("Other") };
+        links.ChangeLinksEvent += (item, property) => { foreach (NodeScriptItem l in links.Links) links.ChangeLinkProperty(l, item, property); };
+        copy.ChartPresetID = Guid.NewGuid();
         Assert.Equal(copy.ChartPresetID, link.ChartPresetID);
         Assert.Null(link.ResultView);
-        links.ChangeLinkProperty(link, copy, "ResultView");
-        Assert.Equal("<Columns />", link.ResultView);
-        links.ChangeLinkProperty(Link("Other"), copy, "ResultView");
+        link.ResultView = "<Columns />";
+        Assert.Equal("<Columns />", copy.ResultView);
+        Assert.Null(links.Links[2].ResultView);
         links.ChangeLinkProperty(null, copy, "ResultView");
     }
 

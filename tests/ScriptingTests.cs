@@ -59,11 +59,14 @@ public class ScriptingTests
         Assert.Equal(item.Item.PowerPackIDs, ((NavigationItem)first).Item.PowerPackIDs);
 
         item.RemoveChild(-1);
-        item.RemoveChild(1);
-        item.RemoveChild(1);
+        item.RemoveChild(2);
         item.RemoveChild(5);
-        Assert.Equal(new[] { "new first", "first" }, tree());
+        Assert.Equal(new[] { "new first", "second" }, tree());
         Assert.Equal(tree(), item.ChildItems.Select(c => c.Name));
+        item.RemoveChild(0);
+        item.RemoveChild(-1);
+        Assert.Empty(root.Nodes);
+        Assert.Empty(item.ChildItems);
 
         first.ObjectType = new[] { "System.String", "System.Object" };
         Assert.Equal("System.String;System.Object", ((NavigationItem)first).Item.ReturnType.ReturnString);
@@ -127,5 +130,6 @@ public class ScriptingTests
         var tests = new[] { GetType().Assembly };
         Assert.IsType<TestHost.Dispatcher>(AssemblyTypesHelper.FindInAssembliesAndCreate<IMessageDispatcher>(tests).Single());
         Assert.Equal(new[] { typeof(TestHost.Dispatcher) }, AssemblyTypesHelper.FindTypesInAssembliesByInterface<IMessageDispatcher>(tests));
+        Assert.Empty(AssemblyTypesHelper.GetAllInterfaceFromNeighborAssembly<PaneGroup>("No.Such.Assembly"));
     }
 }

@@ -158,7 +158,7 @@ namespace Quest.PowerGUI.ViewModel
             try
             {
                 asm = TryLoadAssemblyFromExecuting(strAssemblyName);
-                return FindInAssembliesAndCreate<T>(new Assembly[] { asm });
+                return FindInAssembliesAndCreate<T>(new Assembly[] { asm }).ToList();
             }
             catch (Exception)
             {

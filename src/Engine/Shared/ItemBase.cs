@@ -58,6 +58,8 @@ namespace Quest.PowerGUI.Engine.Shared
             get { return _resultView; }
             set
             {
+                if (_resultView == value)
+                    return;
                 _resultView = value;
                 OnPropertyChanged("ResultView");
             }
@@ -68,6 +70,8 @@ namespace Quest.PowerGUI.Engine.Shared
             get { return _chartPresetID; }
             set
             {
+                if (_chartPresetID == value)
+                    return;
                 _chartPresetID = value;
                 OnPropertyChanged("ChartPresetID");
             }

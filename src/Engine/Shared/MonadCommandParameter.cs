@@ -37,9 +37,9 @@ namespace Quest.PowerGUI.Engine.Shared
 
         #region Constructors
 
-        /// <summary>A type no loaded assembly holds is taken as text; its name is kept.</summary>
+        /// <summary>A type no loaded assembly holds, or no type name, is taken as text; its name is kept.</summary>
         public MonadCommandParameter(string name, object value, string typeName)
-            : this(name, value, typeName, AssemblyTypesHelper.FindType(typeName) ?? typeof(string))
+            : this(name, value, typeName, String.IsNullOrEmpty(typeName) ? typeof(string) : AssemblyTypesHelper.FindType(typeName) ?? typeof(string))
         {
         }
 

@@ -159,6 +159,8 @@ namespace Quest.PowerGUI.ViewModel.Charts
 
         public void ChangePSObject(PSObject obj, DataTable scheme, ChartDefinitionContainer definitions, int index)
         {
+            if (scheme == null)
+                return;
             int count = GetRowCountPerObject(definitions);
             for (int i = 0; i < count; i++)
                 scheme.Rows[index * count + i].ItemArray = GetRowValues(obj, definitions, i);
@@ -166,6 +168,8 @@ namespace Quest.PowerGUI.ViewModel.Charts
 
         public void RemovePSObjectData(DataTable scheme, ChartDefinitionContainer definitions, int index)
         {
+            if (scheme == null)
+                return;
             int count = GetRowCountPerObject(definitions);
             for (int i = 0; i < count; i++)
                 scheme.Rows.RemoveAt(index * count);

@@ -9,7 +9,7 @@ namespace Quest.PowerGUI.ViewModel.Charts
 {
     /// <summary>
     /// Tells where the labels of one kind (item labels or series labels) come from in a chart's data table:
-    /// item labels are the texts of the rows' first column, series labels the names of the other columns,
+    /// series labels are the texts of the rows' first column, item labels the names of the other columns,
     /// and the other way round while the chart swaps rows and columns.
     /// </summary>
     public class SkipDescriptionBase
@@ -42,7 +42,7 @@ namespace Quest.PowerGUI.ViewModel.Charts
             if (data == null)
                 return -1;
             List<string> labels = new List<string>();
-            if (itemLabels != chart.Data.SwapRowsAndColumns)
+            if (itemLabels == chart.Data.SwapRowsAndColumns)
             {
                 foreach (DataRow row in data.Rows)
                     labels.Add(Convert.ToString(row[0]));

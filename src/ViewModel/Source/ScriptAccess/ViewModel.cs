@@ -124,11 +124,11 @@ namespace Quest.PowerGUI.ViewModel
         public void RemoveChild(int index)
         {
             int rPos = -1;
-            if (index == -1 && ChildItems.Count > 1)
+            if (index == -1 && ChildItems.Count > 0)
             {
                 rPos = ChildItems.Count - 1;
             }
-            else if (index > -1 && index < ChildItems.Count - 1)
+            else if (index > -1 && index < ChildItems.Count)
             {
                 rPos = index;
             }

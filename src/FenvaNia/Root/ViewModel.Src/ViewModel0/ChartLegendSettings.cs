@@ -271,17 +271,17 @@ namespace Quest.PowerGUI.ViewModel.Charts
                     PropertySource.Legend.Margins.Bottom = margins.Bottom;
                     OnSettingChanged( new SettingChangedArgs( "PropertySource.Legend.Margins.Bottom", value ) );
                 }
-                else if (PropertySource.Legend.Margins.Left != margins.Left)
+                if (PropertySource.Legend.Margins.Left != margins.Left)
                 {
                     PropertySource.Legend.Margins.Left = margins.Left;
                     OnSettingChanged ( new SettingChangedArgs ( "PropertySource.Legend.Margins.Left", value ) );
                 }
-                else if (PropertySource.Legend.Margins.Right != margins.Right)
+                if (PropertySource.Legend.Margins.Right != margins.Right)
                 {
                     PropertySource.Legend.Margins.Right = margins.Right;
                     OnSettingChanged ( new SettingChangedArgs ( "PropertySource.Legend.Margins.Right", value ) );
                 }
-                else if (PropertySource.Legend.Margins.Top != margins.Top)
+                if (PropertySource.Legend.Margins.Top != margins.Top)
                 {
                     PropertySource.Legend.Margins.Top = margins.Top;
                     OnSettingChanged ( new SettingChangedArgs ( "PropertySource.Legend.Margins.Top", value ) );
