@@ -1,10 +1,14 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Management.Automation;
+using System.Security;
+using Infragistics.UltraChart.Resources;
 using Infragistics.UltraChart.Shared.Styles;
 using Infragistics.Win.UltraWinChart;
 using Quest.PowerGUI;
@@ -15,6 +19,7 @@ using Quest.PowerGUI.Interfaces;
 using Quest.PowerGUI.ViewModel;
 using Quest.PowerGUI.ViewModel.Charts;
 using Xunit;
+using static TestHost;
 
 public class ChartPresetTests : IDisposable
 {
@@ -96,13 +101,6 @@ public class ChartPresetTests : IDisposable
         return preset;
     }
 
-    // Sets a property the way a property grid does.
-    private static void Set(ChartSettings settings, string name, object value)
-    {
-        PropertyDescriptor property = TypeDescriptor.GetProperties(settings)[name];
-        property.SetValue(((ICustomTypeDescriptor)settings).GetPropertyOwner(property), value);
-    }
-
     private static EnginePartEventArgs Message(EngineStatusEnum status, IList<MonadObject> objects, NodeScriptItem node = null)
     {
         EnginePartEventArgs message = new EnginePartEventArgs(status, objects == null ? null : TestHost.Table(objects));
@@ -118,8 +116,15 @@ public class ChartPresetTests : IDisposable
         UltraChart chart = new UltraChart();
         Apply(preset, chart, PSObjects(Procs(3)));
         Set(preset.ChartDefinitions.Definitions[1].Settings, "Thickness", 4);
+        Set(preset.ChartDefinitions.Definitions[1].Settings, "DefinitionColor", Color.Olive);
         Set(preset.ChartDefinitions.Settings, "LegendVisible", true);
+        PropertyDescriptor skip = Grid(preset.ChartDefinitions.Settings).Cast<PropertyDescriptor>().Single(p => p.PropertyType == typeof(ChartAxisLabelAppearanceEx));
+        object labels = skip.GetValue(((ICustomTypeDescriptor)preset.ChartDefinitions.Settings).GetPropertyOwner(skip));
+        Grid(labels)["SkipValue"].SetValue(labels, 3u);
         preset.Save(chart);
+        // a preset stored while the chart types had their former namespace
+        string file = ChartPresetUtils.GetPresetFile(preset.ID).FullName;
+        File.WriteAllText(file, File.ReadAllText(file).Replace("Quest.PowerGUI.ViewModel.Charts.", "Quest.PowerGUI.Charts."));
 
         ChartPreset loaded = ChartPreset.LoadPresets(Path.GetDirectoryName(_file)).Single();
         Assert.True(ChartPreset.IsEquals(preset, loaded));
@@ -128,6 +133,9 @@ public class ChartPresetTests : IDisposable
         Assert.Equal(new object[] { "p2", 4.0, 20.0 }, table.Rows[1].ItemArray);
         Assert.Equal(ChartType.LineChart, other.ChartType);
         Assert.Equal(4, other.LineChart.LineAppearances[1].Thickness);
+        Assert.Equal(Color.Olive, other.ColorModel.CustomPalette[1]);
+        other.DataSource = table;
+        Assert.Equal("", ((IRenderLabel)other.LabelHash["SKIP_LABELS_X"]).ToString(new Hashtable { { "ITEM_LABEL", "p2" } }));
         Assert.True(other.Legend.Visible);
 
         preset.ChangeIndependentProperty("Id", chart);
@@ -166,7 +174,9 @@ public class ChartPresetTests : IDisposable
         List<string> imported = new List<string>(), removed = new List<string>();
         ChartPreset.PresetImported += (s, e) => imported.Add(e.Preset.Name);
         ChartPreset.PresetRemovedFromStorage += (s, e) => removed.Add(e.Preset.Name);
-        ChartPresetUtils.ImportPreset(broughtXml);
+        string packFile = Path.Combine(Path.GetDirectoryName(_file), "Presets.powerpack");
+        File.WriteAllText(packFile, "<Container ID='" + pack + "' Name='Presets' Type='1.0'><Container Name='ChartPresets'><Item Value='" + SecurityElement.Escape(broughtXml) + "' /></Container></Container>");
+        Assert.True(PowerpackController.SilentImport(_settings, new TestHost.Shell(), packFile));
         Assert.Equal(new[] { "Brought" }, imported);
         Assert.Equal(3, ChartPreset.LoadPresets(new[] { ProcType }).Count());
 
@@ -229,8 +239,9 @@ public class ChartPresetTests : IDisposable
         List<string> loaded = new List<string>();
         int changes = 0;
         charts.LoadPresetsEvent += presets => loaded.AddRange(presets.Select(p => p.Name));
-        charts.ChartChangedEvent += (chart, e) => changes += chart.Chart == charts.UltraChart ? 1 : 100;
-        charts.Initialize(_settings);
+        UltraChart chart = new UltraChart();
+        charts.ChartChangedEvent += (component, e) => changes += component.Chart == chart ? 1 : 100;
+        charts.Initialize(_settings, chart);
         NodeScriptItem node = new NodeScriptItem { ChartPresetID = lines.ID };
         List<MonadObject> objects = TestHost.Objs(Procs(3));
 
@@ -240,25 +251,25 @@ public class ChartPresetTests : IDisposable
         Assert.Same(lines, charts.CurrentPreset);
         charts.ProcessMessage(_engine, Message(EngineStatusEnum.NewObject, objects.Take(2).ToList()));
         charts.ProcessMessage(_engine, Message(EngineStatusEnum.NewObject, objects));
-        DataTable table = (DataTable)charts.UltraChart.DataSource;
+        DataTable table = (DataTable)chart.DataSource;
         Assert.Equal(new object[] { "p1", "p2", "p3" }, table.Rows.Cast<DataRow>().Select(r => r["Name"]));
-        Assert.Equal(ChartType.LineChart, charts.UltraChart.ChartType);
+        Assert.Equal(ChartType.LineChart, chart.ChartType);
         Assert.Equal(3, changes);
 
         Assert.True(charts.ApplyPreset(columns));
-        Assert.Equal(ChartType.ColumnChart, charts.UltraChart.ChartType);
-        Assert.NotSame(table, charts.UltraChart.DataSource);
-        Assert.Equal(3, ((DataTable)charts.UltraChart.DataSource).Rows.Count);
+        Assert.Equal(ChartType.ColumnChart, chart.ChartType);
+        Assert.NotSame(table, chart.DataSource);
+        Assert.Equal(3, ((DataTable)chart.DataSource).Rows.Count);
 
         // a node activated, or the navigation's node change, clears the chart
         charts.ProcessMessage(_engine, Message(EngineStatusEnum.NodeActivated, null, node));
-        Assert.Null(charts.UltraChart.DataSource);
+        Assert.Null(chart.DataSource);
         charts.ProcessMessage(_engine, Message(EngineStatusEnum.BeforeCommandExecution, objects.Take(1).ToList()));
-        Assert.NotNull(charts.UltraChart.DataSource);
+        Assert.NotNull(chart.DataSource);
         HostPartEventArgs navigation = new HostPartEventArgs();
         navigation.Data[CurrentNodeKey] = node.ID;
         charts.ProcessMessage(new Part { ID = SettingsManager.ID_NAVIGATIONPART }, navigation);
-        Assert.Null(charts.UltraChart.DataSource);
+        Assert.Null(chart.DataSource);
         Assert.Empty(charts.ChartDataSource);
     }
 
@@ -292,7 +303,8 @@ public class ChartPresetTests : IDisposable
     {
         ChartPreset lines = Preset("Lines", new LineChartMapper(), typeof(Bare).FullName);
         ChartsViewModel charts = new ChartsViewModel();
-        charts.Initialize(_settings);
+        UltraChart chart = new UltraChart();
+        charts.Initialize(_settings, chart);
         List<MonadObject> objects = TestHost.Objs(new Bare(), new Bare());
         charts.ProcessMessage(_engine, Message(EngineStatusEnum.NodeActivated, null, new NodeScriptItem { ChartPresetID = lines.ID }));
         charts.ProcessMessage(_engine, Message(EngineStatusEnum.BeforeCommandExecution, objects.Take(1).ToList()));
@@ -300,11 +312,11 @@ public class ChartPresetTests : IDisposable
 
         Assert.Same(lines, charts.CurrentPreset);
         Assert.Equal(2, charts.ChartDataSource.Count);
-        Assert.Null(charts.UltraChart.DataSource);
+        Assert.Null(chart.DataSource);
 
         // changing or deleting one of them in the results leaves the empty chart as it is
         charts.ChartDataSource[0] = objects[1].InternalObject;
         charts.ChartDataSource.RemoveAt(0);
-        Assert.Null(charts.UltraChart.DataSource);
+        Assert.Null(chart.DataSource);
     }
 }

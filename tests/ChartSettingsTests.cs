@@ -6,29 +6,16 @@ using System.Data;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
-using System.Xml;
 using Infragistics.UltraChart.Resources;
 using Infragistics.UltraChart.Shared.Styles;
 using Infragistics.Win.UltraWinChart;
 using Quest.PowerGUI.ViewModel.Charts;
 using Quest.PowerGUI.ViewModel.Charts.Configuration;
 using Xunit;
+using static TestHost;
 
 public class ChartSettingsTests
 {
-    // The properties a property grid shows for a value: through the value's type converter.
-    static PropertyDescriptorCollection Grid(object value)
-    {
-        return TypeDescriptor.GetConverter(value).GetProperties(value);
-    }
-
-    // Sets a property the way a property grid does: on the owner the settings give for its descriptor.
-    static void Set(ChartSettings settings, string name, object value)
-    {
-        PropertyDescriptor property = Grid(settings)[name];
-        property.SetValue(((ICustomTypeDescriptor)settings).GetPropertyOwner(property), value);
-    }
-
     static object Get(ChartSettings settings, string name)
     {
         PropertyDescriptor property = Grid(settings)[name];
@@ -143,7 +130,7 @@ public class ChartSettingsTests
     }
 
     [Fact]
-    public void SkipLabelsDrawEveryNthItemAndKeepTheSkipValueInXml()
+    public void SkipLabelsDrawEveryNthItem()
     {
         UltraChart chart = new UltraChart();
         ChartAxisAppearenceSettings appearance = new ChartAxisAppearenceSettings(chart.Axis.Y, AxisType.Y);
@@ -159,18 +146,6 @@ public class ChartSettingsTests
         Func<IRenderLabel> render = () => (IRenderLabel)chart.LabelHash["SKIP_LABELS_Y"];
         Assert.Equal("<SKIP_LABELS_Y>", chart.Axis.Y.Labels.ItemFormatString);
         Assert.Equal("a,,,d", string.Join(",", "abcd".Select(l => render().ToString(new Hashtable { { "ITEM_LABEL", l.ToString() } }))));
-
-        XmlDocument document = new XmlDocument();
-        document.LoadXml("<DependentVariable />");
-        skip.SerializeCustomProperties(document.DocumentElement);
-        Assert.Contains("<SkipLabels SkipValue=\"3\" />", document.OuterXml);
-
-        UltraChart other = new UltraChart();
-        ChartAxisLabelAppearenceSettingsEx loaded = new ChartAxisLabelAppearenceSettingsEx(other.Axis.Y, AxisType.Y, new ChartAxisAppearenceSettings(other.Axis.Y, AxisType.Y));
-        loaded.DeserializeCustomProperties(document.OuterXml.Replace("Quest.PowerGUI.ViewModel.Charts.", "Quest.PowerGUI.Charts."));
-        Assert.Equal(3u, loaded.Labels.SkipValue);
-        other.DataSource = data;
-        Assert.Equal("", ((IRenderLabel)other.LabelHash["SKIP_LABELS_Y"]).ToString(new Hashtable { { "ITEM_LABEL", "b" } }));
     }
 
     [Fact]
@@ -276,19 +251,14 @@ public class ChartSettingsTests
         List<CustomPropertiesStorage> stored = definition.Settings.StoreCustomProperties();
         Assert.Equal(new[] { "DefinitionColor" }, Changes(third, () => Set(definition.Settings, "DefinitionColor", Color.Olive)));
         Assert.Empty(Changes(third, () => Set(definition.Settings, "DefinitionColor", Color.Olive)));
-        XmlDocument document = new XmlDocument();
-        document.LoadXml("<DependentVariable />");
-        definition.Settings.SerializeCustomProperties(document.DocumentElement);
-
+        List<CustomPropertiesStorage> olive = definition.Settings.StoreCustomProperties();
         definition.Settings.RestoreCustomProperties(stored);
         Assert.Equal(palette, chart.ColorModel.CustomPalette);
-        definition.ChartSettingsCustomPropertiesXML = document.OuterXml;
-        definition.ApplyChartSettingsCustomProperties();
-        Assert.Equal(Color.Olive, chart.ColorModel.CustomPalette[2]);
+        definition.Settings.RestoreCustomProperties(olive);
 
-        definition.Settings.ForceDefinitionSettings(4);
+        ((IDefinitionDependentSetting)third).ForceDefinition(4);
         Assert.Equal(5, chart.ColorModel.CustomPalette.Distinct().Count());
-        definition.Settings.RemoveDefinition(0);
+        ((IDefinitionDependentSetting)third).RemoveDefinition(0);
         Assert.Equal(4, chart.ColorModel.CustomPalette.Length);
         Assert.Equal(Color.Olive, chart.ColorModel.CustomPalette[1]);
     }
@@ -310,7 +280,7 @@ public class ChartSettingsTests
 
         second.AddDefinition();
         Assert.Equal(3, chart.LineChart.LineAppearances.Count);
-        second.RemoveDefinition(0);
+        ((IDefinitionDependentSetting)second).RemoveDefinition(0);
         Assert.Equal(SymbolIcon.Circle, chart.LineChart.LineAppearances[0].IconAppearance.Icon);
     }
 
@@ -365,7 +335,9 @@ public class ChartSettingsTests
     public void ScatterLineValuesAreReadOnlyUntilPointsAreConnected()
     {
         UltraChart chart = new UltraChart();
-        ChartScatterSettings scatter = new ChartScatterSettings(chart);
+        ChartDefinitionContainer definitions = ChartDefinitionContainer.CreateDefinitions("Id", new List<string> { "CPU" });
+        new ScatterChartMapper().BuildChartSettings(definitions, chart);
+        ChartSettings scatter = definitions.Settings;
         Assert.Equal("Scatter Chart", Grid(scatter)["Icon"].Category);
         Assert.True(Grid(scatter)["SplineTension"].IsReadOnly);
         Assert.False(Grid(scatter)["IconSize"].IsReadOnly);

@@ -106,15 +106,6 @@ public class ScriptingTests
     }
 
     [Fact]
-    public void ActionPaneHasItsGroups()
-    {
-        ActionPane pane = new ActionPane(null);
-        Assert.NotNull(pane.Links);
-        Assert.NotNull(pane.Actions);
-        Assert.NotNull(pane.Commons);
-    }
-
-    [Fact]
     public void TypeDiscoveryWalksBasesAndFindsImplementations()
     {
         List<string> types = new List<string>();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -7,6 +8,7 @@ using System.Management.Automation;
 using Quest.PowerGUI;
 using Quest.PowerGUI.Engine.Shared;
 using Quest.PowerGUI.Engine.Shell;
+using Quest.PowerGUI.ViewModel.Charts;
 
 // SettingsManager.Current, HostFactory and the chart presets are the application's single instances.
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -42,6 +44,19 @@ internal static class TestHost
         foreach (MonadObject obj in objects)
             table.Rows.Add(obj.InternalObject.ToString());
         return table;
+    }
+
+    /// <summary>The properties a property grid shows for a value: through the value's type converter.</summary>
+    public static PropertyDescriptorCollection Grid(object value)
+    {
+        return TypeDescriptor.GetConverter(value).GetProperties(value);
+    }
+
+    /// <summary>Sets a property the way a property grid does: on the owner the settings give for its descriptor.</summary>
+    public static void Set(ChartSettings settings, string name, object value)
+    {
+        PropertyDescriptor property = Grid(settings)[name];
+        property.SetValue(((ICustomTypeDescriptor)settings).GetPropertyOwner(property), value);
     }
 
     internal class Dispatcher : IMessageDispatcher
