@@ -143,9 +143,9 @@ public class ChartSettingsTests
         chart.DataSource = data;
         Grid(skip.Labels)["SkipValue"].SetValue(skip.Labels, 3u);
 
-        Func<IRenderLabel> render = () => (IRenderLabel)chart.LabelHash["SKIP_LABELS_Y"];
+        IRenderLabel render = (IRenderLabel)chart.LabelHash["SKIP_LABELS_Y"];
         Assert.Equal("<SKIP_LABELS_Y>", chart.Axis.Y.Labels.ItemFormatString);
-        Assert.Equal("a,,,d", string.Join(",", "abcd".Select(l => render().ToString(new Hashtable { { "ITEM_LABEL", l.ToString() } }))));
+        Assert.Equal("a,,,d", string.Join(",", "abcd".Select(l => render.ToString(new Hashtable { { "ITEM_LABEL", l.ToString() } }))));
     }
 
     [Fact]
