@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Management.Automation;
 using Quest.PowerGUI;
 using Quest.PowerGUI.Engine.Shared;
 using Quest.PowerGUI.Engine.Shell;
@@ -52,6 +53,14 @@ public class ActionsViewModelTests
 
         actions.ResultSelectionChanged(TestHost.Objs("a", 1));
         Assert.Equal(new[] { "To upper case", "Export to CSV", "Ping" }, Visible(actions));
+
+        // an object whose type names share no base with the others
+        PSObject deserialized = new PSObject(1);
+        deserialized.TypeNames.Clear();
+        deserialized.TypeNames.Add("Deserialized.System.Int32");
+        deserialized.TypeNames.Add("Deserialized.System.Object");
+        actions.ResultSelectionChanged(new List<MonadObject> { TestHost.Obj("a"), new MonadObject(deserialized) });
+        Assert.Equal(new[] { "System.String", "Deserialized.System.Int32" }, actions.GetTypeNamesForNewAction());
 
         // the Int32 type removed "Export to CSV"; the script editor offers "Double"
         actions = Load(ui: SupportedUI.ScriptEditor);

@@ -224,6 +224,8 @@ public class ChartPresetTests : IDisposable
         // objects without the chart's properties, or with text where numbers are charted, give no chart
         Assert.Null(Apply(scatter, new UltraChart(), PSObjects(new Bare())));
         Assert.Null(Apply(New("Names", new ScatterChartMapper(), ProcType, "Name", "CPU"), new UltraChart(), procs));
+        table = Apply(New("Values", new ScatterChartMapper(), ProcType, "Value", "CPU"), new UltraChart(), PSObjects(new { Value = 7.0, CPU = 2.0 }));
+        Assert.Equal(new object[] { 7.0, 2.0, "CPU" }, table.Rows[0].ItemArray);
         ChartPreset names = New("Names", new ColumnChartMapper(), ProcType, "Id", "Name");
         Assert.Null(Apply(names, new UltraChart(), procs));
         names.ChartDefinitions.CanUseAnyProperty = true;
@@ -296,6 +298,14 @@ public class ChartPresetTests : IDisposable
         next.ProcessMessage(_engine, Message(EngineStatusEnum.NodeActivated, null, dynamic));
         next.ProcessMessage(_engine, Message(EngineStatusEnum.BeforeCommandExecution, TestHost.Objs(new Proc())));
         Assert.Equal(lines.ID, selected);
+
+        // a node list without nodes leaves no current node, and the command's objects are still taken
+        EnginePartEventArgs none = Message(EngineStatusEnum.NodeActivated, null);
+        none.Data[LinkKey] = new List<NodeScriptItem>();
+        next.ProcessMessage(_engine, none);
+        next.ProcessMessage(_engine, Message(EngineStatusEnum.BeforeCommandExecution, TestHost.Objs(new Proc())));
+        Assert.Null(next.CurrentNode);
+        Assert.Single(next.ChartDataSource);
     }
 
     [Fact]

@@ -186,6 +186,10 @@ public class ChartSettingsTests
         Grid(scroll)["Width"].SetValue(scroll, 20);
         Assert.Equal(20, chart.Axis.X.ScrollScale.Width);
         Assert.False(Grid(scroll)["Scale"].IsReadOnly);
+        Assert.Equal(new[] { "Axis.ScrollScale.Height", "Axis.ScrollScale.Scale" },
+            Changes(axis, () => { Grid(scroll)["Height"].SetValue(scroll, 12); Grid(scroll)["Scale"].SetValue(scroll, 0.5); }));
+        // without a value (several objects edited at once) the grid gets the properties of the type
+        Assert.Equal("Visible", TypeDescriptor.GetConverter(scroll).GetProperties(null).Cast<PropertyDescriptor>().First().Name);
     }
 
     [Fact]
@@ -300,6 +304,20 @@ public class ChartSettingsTests
         Set(slices, "BreakSlice", true);
         Assert.Equal(new[] { 1 }, chart.DoughnutChart.GetOnlyExplicitlyBrokenSlices().Cast<int>());
         Assert.True((bool)Get(slices, "BreakSlice"));
+        new ChartDefinitionDoughnutSettings(chart, 3).BreakSlice = true;
+        new ChartDefinitionDoughnutSettings(chart, 0).BreakSlice = true;
+        ((IDefinitionDependentSetting)slices).RemoveDefinition(1);
+        Assert.Equal(new[] { 0, 2 }, chart.DoughnutChart.GetOnlyExplicitlyBrokenSlices().Cast<int>().OrderBy(i => i));
+
+        // settings without a text compare by their other values
+        ChartContainerDoughnutSettings other = new ChartContainerDoughnutSettings(new UltraChart());
+        Set(doughnut, "OthersCategoryText", null);
+        Set(other, "OthersCategoryText", null);
+        Assert.False(ChartSettings.IsEquals(doughnut, other));
+        Set(other, "StartAngle", 120);
+        Set(other, "InnerRadius", 30);
+        Set(other, "OthersCategoryPercent", 5.0);
+        Assert.True(ChartSettings.IsEquals(doughnut, other));
     }
 
     [Fact]

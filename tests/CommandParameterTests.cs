@@ -100,8 +100,13 @@ public class CommandParameterTests
             script.Parameters.Add(new MonadCommandParameter(pair.Key, pair.Value, pair.Key) { Prompted = pair.Value is int });
         script.Parameters.Add(new MonadCommandParameter("Empty", new SecureString(), typeof(SecureString)));
 
-        var settings = new SettingsManager(TestHost.CopySettings());
-        var read = settings.Serialize(new NodeScriptItem(script, NodeTypeEnum.Node)).Value.Parameters;
+        string file = TestHost.CopySettings();
+        var settings = new SettingsManager(file);
+        var node = new NodeScriptItem(script, NodeTypeEnum.Node);
+        ((IContainer)settings[SettingsManager.ID_ACTIONPART]).Items.Add(node);
+        settings.Save();
+        Assert.DoesNotContain("p'w", System.IO.File.ReadAllText(file));
+        var read = ((NodeScriptItem)SettingsManager.GetItem(node.ID, (IContainer)new SettingsManager(file)[SettingsManager.ID_ACTIONPART])).Value.Parameters;
         Assert.Equal(script.Parameters.Select(p => p.ValueToString(false)), read.Select(p => p.ValueToString(false)));
         Assert.Equal(new object[] { typeof(string[]), typeof(string), typeof(bool), typeof(SecureString), typeof(DayOfWeek), typeof(int), typeof(SecureString) },
             read.Select(p => p.SysType));
@@ -174,7 +179,8 @@ public class CommandParameterTests
         MonadScriptBlock merged = MonadScriptBlockParametersController.MergeMonadScriptBlocks(first, second);
         Assert.Equal(new[] { "A=1", "B=True" }, merged.Parameters.Select(p => p.Name + "=" + p.Value));
         Assert.True(merged.Parameters[1].IsSwitchCell());
-        Assert.NotSame(first.Parameters[1], merged.Parameters[1]);
+        Assert.NotSame(second.Parameters[1], merged.Parameters[1]);
+        Assert.Single(first.Parameters);
         Assert.Throws<NotSupportedException>(() => MonadScriptBlockParametersController.MergeMonadScriptBlocks(first, null));
     }
 }

@@ -36,7 +36,7 @@ public class PowerPackTests
   <Container ID='{3}'>{4}</Container>
   <Container ID='{5}'><Node ID='{6}' Name='General'><Node ID='{0}' Name='Action of {0}'><Script>$input</Script></Node></Node></Container>
   <Container ID='{7}'><Item Name='System.Int32' Value='Int32.png' /></Container>
-  <Container Name='Scripts'><Item Name='Tools.ps1' Value='function Get-Top {{ }}' /></Container>
+  <Container Name='Scripts'><Item Name='Tools.ps1' Value='function Get-Top {{ }}' /><Item Name='../Top.ps1' Value='Get-Top' /></Container>
   {8}
 </Container>", id, version,
             snapin == null ? "" : string.Format("<Value><Container ID='{0}'><Item Name='{1}' Type='{2}' /></Container></Value>", SettingsManager.ID_SNAPINREFERENCES, snapin, type),
@@ -94,6 +94,8 @@ public class PowerPackTests
         Assert.Equal(new[] { "ProcessTools" }, _shell.Configured);
         Assert.Equal(new[] { "ProcessTools" }, ConfigUtils.GetLoadedSnapins(saved).Select(s => s.Name));
         Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(_file), "Scripts", PackA.ToString(), "Tools.ps1")));
+        Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(_file), "Scripts", PackA.ToString(), "Top.ps1")));
+        Assert.False(File.Exists(Path.Combine(Path.GetDirectoryName(_file), "Scripts", "Top.ps1")));
 
         // a registered snap-in is required, or the import stops
         Exception error = Assert.Throws<InvalidOperationException>(() => PowerpackController.SilentImport(_settings, _shell, Pack(PackB, "1.0", "", "Missing", "Snapin")));
@@ -131,6 +133,12 @@ public class PowerPackTests
         processes = (NodeScriptItem)Part(SettingsManager.ID_NAVIGATIONPART).Items.Last();
         Assert.Equal(new[] { "Threads" }, processes.Items.Select(i => i.Name));
         Assert.Empty(Part(SettingsManager.ID_DELETED).Items);
+
+        // an update whose node brings no children keeps those the user added
+        processes.Items.Add(new NodeScriptItem { Name = "Mine" });
+        PowerpackController.SilentImport(_settings, _shell, Pack(PackA, "3.0", Node(Processes, "Processes", "Get-Process")));
+        processes = (NodeScriptItem)SettingsManager.GetItem(Processes, Part(SettingsManager.ID_NAVIGATIONPART));
+        Assert.Equal(new[] { "Threads", "Mine" }, processes.Items.Select(i => i.Name));
     }
 
     [Fact]

@@ -69,9 +69,9 @@ namespace Quest.PowerGUI.ViewModel
                     {
                         return asm.GetTypes();
                     }
-                    catch (ReflectionTypeLoadException)
+                    catch (ReflectionTypeLoadException e)
                     {
-                        return new Type[] {};
+                        return e.Types.Where(type => type != null).ToArray();
                     }
                 })
                 .Where(type => match(type));

@@ -973,7 +973,7 @@ namespace Quest.PowerGUI.ViewModel
                             break;
                         }
 
-                        if (reduceToCommonBases && !_serviceBaseClasses.Contains(typeHierarchy[index0 + 1]))
+                        if (reduceToCommonBases && index0 + 1 < typeHierarchy.Count && !_serviceBaseClasses.Contains(typeHierarchy[index0 + 1]))
                         {
                             //reduce even shorter objects
                             typeHierarchy.RemoveRange(0, index0 + 1);

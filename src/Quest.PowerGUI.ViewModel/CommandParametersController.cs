@@ -238,7 +238,7 @@ namespace Quest.PowerGUI.ViewModel
             if (scriptBlock1 == null || scriptBlock2 == null)
                 throw new NotSupportedException();
 
-            MonadScriptBlock retVal = scriptBlock1;
+            MonadScriptBlock retVal = (MonadScriptBlock)scriptBlock1.Clone();
             if (retVal != null)
             {
                 foreach (var p1 in scriptBlock2.Parameters)

@@ -11,7 +11,7 @@ using Infragistics.UltraChart.Resources.Appearance;
 
 namespace Infragistics.Win.UltraWinChart
 {
-    public class UltraChart : IChartComponent
+    public class UltraChart : IChartComponent, IDisposable
     {
         #region Preset XML names
 
@@ -24,6 +24,13 @@ namespace Infragistics.Win.UltraWinChart
         {
             Axis = new ChartGridAppearance(this);
             LineChart = new LineChartAppearance(this);
+        }
+
+        /// <summary>
+        /// Releases the control; the stand-in holds nothing to release.
+        /// </summary>
+        public void Dispose()
+        {
         }
 
         #region Appearance

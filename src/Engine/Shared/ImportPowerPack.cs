@@ -149,7 +149,7 @@ namespace Quest.PowerGUI.Engine.Shared
                 {
                     stored.PowerPackIDs.AddRange(existing.PowerPackIDs.Except(stored.PowerPackIDs));
                     to.Items[index] = stored;
-                    if (container != null && container.Items.Count > 0)
+                    if (container != null && existing is IContainer)
                     {
                         IContainer updated = (IContainer)stored;
                         updated.Items.Clear();

@@ -25,8 +25,9 @@ namespace Quest.PowerGUI.Engine.Shared
     /// One parameter value of a script or a cmdlet.
     /// </summary>
     /// <remarks>
-    /// The text form (ValueToString(false)) is what the settings file stores and SetValue reads back: array
-    /// values one a line, an empty password as s_EmptyPassword. The quoted form is a PowerShell literal.
+    /// The text form (ValueToString(false)) is what the settings file stores (a password protected for the
+    /// user) and SetValue reads back: array values one a line, an empty password as s_EmptyPassword. The
+    /// quoted form is a PowerShell literal.
     /// </remarks>
     public class MonadCommandParameter : ICommandParameter
     {

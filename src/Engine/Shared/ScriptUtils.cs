@@ -19,7 +19,7 @@ namespace Quest.PowerGUI.Engine.Shared
         {
             string folder = Directory.CreateDirectory(GetScriptsFolder(powerPackId)).FullName;
             foreach (IItem script in scripts.Items)
-                File.WriteAllText(Path.Combine(folder, script.Name), (string)script.Value);
+                File.WriteAllText(Path.Combine(folder, Path.GetFileName(script.Name)), (string)script.Value);
         }
 
         /// <summary>Removes the script files that the power pack installed.</summary>

@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Security;
+using System.Security.Cryptography;
+using System.Text;
 using System.Xml;
 using Quest.PowerGUI.Engine.Shell;
 
@@ -15,7 +18,8 @@ namespace Quest.PowerGUI.Engine.Shared
     /// <remarks>
     /// An item is an element named after its kind (Container, Node or Item) with the attributes ID,
     /// Name, Type and Value; its children are its items. A script value is a Script element (a
-    /// Command element for a single cmdlet) followed by its Parameter elements.
+    /// Command element for a single cmdlet) followed by its Parameter elements; a password's text is
+    /// protected for the current user.
     /// </remarks>
     public class XMLSettingsManager
     {
@@ -105,10 +109,12 @@ namespace Quest.PowerGUI.Engine.Shared
                 AppendText(element, script is MonadCommand ? CommandElement : ScriptElement, script.ToString());
                 foreach (MonadCommandParameter parameter in script.Parameters)
                 {
-                    XmlElement parameterElement = AppendText(element, ParameterElement, parameter.ValueToString(false));
+                    bool password = parameter.SysType == typeof(SecureString);
+                    XmlElement parameterElement = AppendText(element, ParameterElement, password ? Protect(parameter.ValueToString(false)) : parameter.ValueToString(false));
                     SetAttribute(parameterElement, "Name", parameter.Name);
                     SetAttribute(parameterElement, "Type", parameter.TypeName);
                     SetAttribute(parameterElement, "Prompted", parameter.Prompted);
+                    SetAttribute(parameterElement, "Protected", password);
                 }
             }
             else
@@ -135,7 +141,7 @@ namespace Quest.PowerGUI.Engine.Shared
             {
                 MonadCommandParameter parameter = new MonadCommandParameter(
                     GetAttribute<string>(parameterElement, "Name"),
-                    parameterElement.InnerText,
+                    GetAttribute<bool>(parameterElement, "Protected") ? Unprotect(parameterElement.InnerText) : parameterElement.InnerText,
                     GetAttribute<string>(parameterElement, "Type"));
                 parameter.Prompted = GetAttribute<bool>(parameterElement, "Prompted");
                 script.Parameters.Add(parameter);
@@ -167,6 +173,17 @@ namespace Quest.PowerGUI.Engine.Shared
             child.InnerText = text ?? string.Empty;
             element.AppendChild(child);
             return child;
+        }
+
+        /// <summary>Protects a text for the current user.</summary>
+        private static string Protect(string text)
+        {
+            return Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(text), null, DataProtectionScope.CurrentUser));
+        }
+
+        private static string Unprotect(string text)
+        {
+            return Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(text), null, DataProtectionScope.CurrentUser));
         }
 
         internal static IEnumerable<string> GetTexts(XmlElement element, string name)

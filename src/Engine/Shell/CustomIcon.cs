@@ -16,7 +16,8 @@ namespace Quest.PowerGUI.Engine.Shell
         public CustomIcon(string name)
         {
             Name = name;
-            _image = Image.FromFile(Path.Combine(ProductFolder.ExecuteFolder, name));
+            using (Image file = Image.FromFile(Path.Combine(ProductFolder.ExecuteFolder, name)))
+                _image = new Bitmap(file);
         }
 
         public string Name { get; private set; }

@@ -286,6 +286,8 @@ namespace Quest.PowerGUI.ViewModel
 
         void SelectDefaultPreset()
         {
+            if (CurrentNode == null)
+                return;
             if (!CurrentNode.IsDynamic)
             {
                 TrySelectPresetByID(CurrentNode.ChartPresetID);

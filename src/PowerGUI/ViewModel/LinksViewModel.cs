@@ -136,6 +136,7 @@ namespace Quest.PowerGUI.ViewModel
             RemoveItems(pos);
             // add the next item
             Links.Add(item);
+            item.PropertyChanged += new PropertyChangedEventHandler(nsi_PropertyChanged);
             if (ExecuteSubLinkEvent != null)
                 ExecuteSubLinkEvent(item, isLast);
         }
@@ -168,6 +169,7 @@ namespace Quest.PowerGUI.ViewModel
                 {
                     if (RemoveLinkEvent != null)
                         RemoveLinkEvent(pos + 1);
+                    Links[pos + 1].PropertyChanged -= new PropertyChangedEventHandler(nsi_PropertyChanged);
                     Links.RemoveAt(pos + 1);
                 }
             }

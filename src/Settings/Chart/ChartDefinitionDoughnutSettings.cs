@@ -50,12 +50,11 @@ namespace Quest.PowerGUI.ViewModel.Charts
         {
             var explicitlyBrokenSlices = new System.Collections.ArrayList(((PieChartAppearance)PropertySource.DoughnutChart).GetOnlyExplicitlyBrokenSlices());
             ((PieChartAppearance)PropertySource.DoughnutChart).BreakSliceReset();
-            var offset = 0;
             foreach (int brokenSlice in explicitlyBrokenSlices)
             {
                 if (brokenSlice == index)
-                    offset = -1;
-                ((PieChartAppearance)PropertySource.DoughnutChart).BreakSlice(brokenSlice + offset, true);
+                    continue;
+                ((PieChartAppearance)PropertySource.DoughnutChart).BreakSlice(brokenSlice > index ? brokenSlice - 1 : brokenSlice, true);
             }
         }
         void IDefinitionDependentSetting.AddDefinition()

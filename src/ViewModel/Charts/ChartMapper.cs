@@ -70,9 +70,10 @@ namespace Quest.PowerGUI.ViewModel.Charts
             chart.DataSource = null;
             chart.DataBind();
             chart.LineChart.LineAppearances.Clear();
+            using (UltraChart blank = new UltraChart())
             using (MemoryStream defaults = new MemoryStream())
             {
-                new UltraChart().SavePreset(defaults, string.Empty, string.Empty, WinChartHelper.PresetType.All);
+                blank.SavePreset(defaults, string.Empty, string.Empty, WinChartHelper.PresetType.All);
                 defaults.Position = 0;
                 chart.LoadPreset(new StreamReader(defaults), false);
             }

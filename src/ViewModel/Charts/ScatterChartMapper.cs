@@ -38,8 +38,8 @@ namespace Quest.PowerGUI.ViewModel.Charts
         {
             DataTable scheme = new DataTable();
             scheme.Columns.Add(definitions.IndependentVariable, typeof(double));
-            scheme.Columns.Add(ValueColumn, typeof(double));
-            scheme.Columns.Add(SeriesColumn, typeof(string));
+            scheme.Columns.Add(scheme.Columns.Contains(ValueColumn) ? null : ValueColumn, typeof(double));
+            scheme.Columns.Add(scheme.Columns.Contains(SeriesColumn) ? null : SeriesColumn, typeof(string));
             return scheme;
         }
 

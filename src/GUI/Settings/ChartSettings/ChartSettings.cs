@@ -332,7 +332,7 @@ namespace Quest.PowerGUI.ViewModel.Charts {
                 if (!ChartSettings.IsEquals(value1, value2)) {
                     return false;
                 }
-                if (!String.Equals(value1.ToString(), value2.ToString())) {
+                if (!String.Equals(Convert.ToString(value1), Convert.ToString(value2))) {
                     return false;
                 }
             }

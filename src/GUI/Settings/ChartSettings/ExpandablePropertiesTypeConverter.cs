@@ -46,7 +46,7 @@ namespace Quest.PowerGUI.ViewModel.Charts {
                 }
                 return new PropertyDescriptorCollection( modifiedProps.ToArray(), ((IList)props).IsReadOnly );
                 }
-            return TypeDescriptor.GetProperties( typeof(TComponent), filter, true );
+            return TypeDescriptor.GetProperties( typeof(TComponent), filter );
         }
     }
 }

@@ -413,12 +413,12 @@ namespace Quest.PowerGUI.ViewModel.Charts
             ChartSettings.SettingChanged -= new EventHandler<SettingChangedArgs>(ChartSettings_SettingChanged);
                 
             FileInfo presetFile = GetPresetFile();
+            _uniquenessManager.RemovePreset(this);
+            _indentityMap.RemovePreset(this);
             if (!presetFile.Exists)
             {
                 return;
             }
-            _uniquenessManager.RemovePreset(this);
-            _indentityMap.RemovePreset(this);
             presetFile.Delete();
         }
         #endregion       

@@ -41,6 +41,7 @@ namespace Quest.PowerGUI.ViewModel.Charts
                 switch (sextant)
                 {
                     case 0:
+                    case 6:
                         r = v;
                         g = mid1;
                         b = m;

@@ -31,7 +31,7 @@ namespace Quest.PowerGUI.ViewModel.Charts
 
                 if (changed)
                 {
-                    OnSettingChanged(new SettingChangedArgs("Axis.GridLines.Height", value));
+                    OnSettingChanged(new SettingChangedArgs("Axis.ScrollScale.Height", value));
                 }
             }
         }
@@ -53,7 +53,7 @@ namespace Quest.PowerGUI.ViewModel.Charts
 
                 if (changed)
                 {
-                    OnSettingChanged(new SettingChangedArgs("Axis.GridLines.Scale", value));
+                    OnSettingChanged(new SettingChangedArgs("Axis.ScrollScale.Scale", value));
                 }
             }
         }

@@ -21,6 +21,9 @@ namespace Quest.PowerGUI.ViewModel.Charts
             : base(chartSettings)
         {
             this.doughnutChart = doughnutChart;
+            this.leaderLinesVisible = this.LeaderLinesVisible;
+            this.fillColor = this.FillColor;
+            this.borderThickness = this.BorderThickness;
         }
 
         [LocalizableDisplayName("Charts_N_DoughnutChart_Labels_BorderColor")]
