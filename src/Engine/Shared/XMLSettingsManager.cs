@@ -110,7 +110,8 @@ namespace Quest.PowerGUI.Engine.Shared
                 foreach (MonadCommandParameter parameter in script.Parameters)
                 {
                     bool password = parameter.SysType == typeof(SecureString);
-                    XmlElement parameterElement = AppendText(element, ParameterElement, password ? Protect(parameter.ValueToString(false)) : parameter.ValueToString(false));
+                    string text = parameter.ValueToString(false);
+                    XmlElement parameterElement = AppendText(element, ParameterElement, password ? Protect(text) : text);
                     SetAttribute(parameterElement, "Name", parameter.Name);
                     SetAttribute(parameterElement, "Type", parameter.TypeName);
                     SetAttribute(parameterElement, "Prompted", parameter.Prompted);
