@@ -60,7 +60,7 @@ namespace Quest.PowerGUI.ViewModel.Charts
             }
             set
             {
-                Boolean changed = !(((PieChartAppearance)this.doughnutChart).Labels.BorderDrawStyle == value);
+                Boolean changed = ((PieChartAppearance)this.doughnutChart).Labels.BorderDrawStyle != value;
                 ((PieChartAppearance)this.doughnutChart).Labels.BorderDrawStyle = value;
 
                 if (changed)
@@ -82,7 +82,7 @@ namespace Quest.PowerGUI.ViewModel.Charts
             }
             set
             {
-                Boolean changed = !(((PieChartAppearance)this.doughnutChart).Labels.BorderThickness == value);
+                Boolean changed = ((PieChartAppearance)this.doughnutChart).Labels.BorderThickness != value;
                 ((PieChartAppearance)this.doughnutChart).Labels.BorderThickness = value;
 
                 if (changed)
@@ -127,7 +127,7 @@ namespace Quest.PowerGUI.ViewModel.Charts
             }
             set
             {
-                Boolean changed = !(((PieChartAppearance)this.doughnutChart).Labels.Font == value);
+                Boolean changed = ((PieChartAppearance)this.doughnutChart).Labels.Font != value;
                 ((PieChartAppearance)this.doughnutChart).Labels.Font = value;
 
                 if (changed)
@@ -171,7 +171,7 @@ namespace Quest.PowerGUI.ViewModel.Charts
             }
             set
             {
-                Boolean changed = !(((PieChartAppearance)this.doughnutChart).Labels.LeaderDrawStyle == value);
+                Boolean changed = ((PieChartAppearance)this.doughnutChart).Labels.LeaderDrawStyle != value;
                 ((PieChartAppearance)this.doughnutChart).Labels.LeaderDrawStyle = value;
 
                 if (changed)
@@ -193,7 +193,7 @@ namespace Quest.PowerGUI.ViewModel.Charts
             }
             set
             {
-                Boolean changed = !(((PieChartAppearance)this.doughnutChart).Labels.LeaderEndStyle == value);
+                Boolean changed = ((PieChartAppearance)this.doughnutChart).Labels.LeaderEndStyle != value;
                 ((PieChartAppearance)this.doughnutChart).Labels.LeaderEndStyle = value;
 
                 if (changed)
@@ -238,7 +238,7 @@ namespace Quest.PowerGUI.ViewModel.Charts
             }
             set
             {
-                Boolean changed = !(((PieChartAppearance)this.doughnutChart).Labels.LeaderLinesVisible == value);
+                Boolean changed = ((PieChartAppearance)this.doughnutChart).Labels.LeaderLinesVisible != value;
                 ((PieChartAppearance)this.doughnutChart).Labels.LeaderLinesVisible = value;
 
                 if (changed)
@@ -260,7 +260,7 @@ namespace Quest.PowerGUI.ViewModel.Charts
             }
             set
             {
-                Boolean changed = !(((PieChartAppearance)this.doughnutChart).Labels.LeaderLineThickness == value);
+                Boolean changed = ((PieChartAppearance)this.doughnutChart).Labels.LeaderLineThickness != value;
                 ((PieChartAppearance)this.doughnutChart).Labels.LeaderLineThickness = value;
 
                 if (changed)

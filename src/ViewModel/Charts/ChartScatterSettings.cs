@@ -39,9 +39,9 @@ namespace Quest.PowerGUI.ViewModel.Charts
             }
             set
             {
-                bool flag = this.PropertySource.ScatterChart.ConnectWithLines != value;
+                bool changed = this.PropertySource.ScatterChart.ConnectWithLines != value;
                 this.PropertySource.ScatterChart.ConnectWithLines = value;
-                if (flag)
+                if (changed)
                 {
                     this.OnSettingChanged(new SettingChangedArgs("ConnectWithLines", value));
                 }
@@ -61,9 +61,9 @@ namespace Quest.PowerGUI.ViewModel.Charts
             }
             set
             {
-                bool flag = this.PropertySource.ScatterChart.LineAppearance.DrawStyle != value;
+                bool changed = this.PropertySource.ScatterChart.LineAppearance.DrawStyle != value;
                 this.PropertySource.ScatterChart.LineAppearance.DrawStyle = value;
-                if (flag)
+                if (changed)
                 {
                     this.OnSettingChanged(new SettingChangedArgs("DrawStyle", value));
                 }
@@ -85,9 +85,9 @@ namespace Quest.PowerGUI.ViewModel.Charts
             }
             set
             {
-                bool flag = !(this.PropertySource.ScatterChart.Icon == value);
+                bool changed = this.PropertySource.ScatterChart.Icon != value;
                 this.PropertySource.ScatterChart.Icon = value;
-                if (flag)
+                if (changed)
                 {
                     this.OnSettingChanged(new SettingChangedArgs("Icon", value));
                 }
@@ -107,9 +107,9 @@ namespace Quest.PowerGUI.ViewModel.Charts
             }
             set
             {
-                bool flag = !(this.PropertySource.ScatterChart.IconSize == value);
+                bool changed = this.PropertySource.ScatterChart.IconSize != value;
                 this.PropertySource.ScatterChart.IconSize = value;
-                if (flag)
+                if (changed)
                 {
                     this.OnSettingChanged(new SettingChangedArgs("IconSize", value));
                 }
@@ -129,9 +129,9 @@ namespace Quest.PowerGUI.ViewModel.Charts
             }
             set
             {
-                bool flag = this.PropertySource.ScatterChart.LineAppearance.Thickness != value;
+                bool changed = this.PropertySource.ScatterChart.LineAppearance.Thickness != value;
                 this.PropertySource.ScatterChart.LineAppearance.Thickness = value;
-                if (flag)
+                if (changed)
                 {
                     this.OnSettingChanged(new SettingChangedArgs("Thickness", value));
                 }
@@ -151,9 +151,9 @@ namespace Quest.PowerGUI.ViewModel.Charts
             }
             set
             {
-                bool flag = this.PropertySource.ScatterChart.LineAppearance.SplineTension != value;
+                bool changed = this.PropertySource.ScatterChart.LineAppearance.SplineTension != value;
                 this.PropertySource.ScatterChart.LineAppearance.SplineTension = value;
-                if (flag)
+                if (changed)
                 {
                     this.OnSettingChanged(new SettingChangedArgs("SplineTension", value));
                 }

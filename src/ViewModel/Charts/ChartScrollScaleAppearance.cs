@@ -26,7 +26,7 @@ namespace Quest.PowerGUI.ViewModel.Charts
             }
             set
             {
-                Boolean changed = !(this.Axis.ScrollScale.Height == value);
+                Boolean changed = this.Axis.ScrollScale.Height != value;
                 this.Axis.ScrollScale.Height = value;
 
                 if (changed)
@@ -48,7 +48,7 @@ namespace Quest.PowerGUI.ViewModel.Charts
             }
             set
             {
-                Boolean changed = !(this.Axis.ScrollScale.Scale == value);
+                Boolean changed = this.Axis.ScrollScale.Scale != value;
                 this.Axis.ScrollScale.Scale = value;
 
                 if (changed)
@@ -70,7 +70,7 @@ namespace Quest.PowerGUI.ViewModel.Charts
             }
             set
             {
-                Boolean changed = !(this.Axis.ScrollScale.Scroll == value);
+                Boolean changed = this.Axis.ScrollScale.Scroll != value;
                 this.Axis.ScrollScale.Scroll = value;
 
                 if (changed)
@@ -94,7 +94,7 @@ namespace Quest.PowerGUI.ViewModel.Charts
             }
             set
             {
-                Boolean changed = !(this.Axis.ScrollScale.Visible == value);
+                Boolean changed = this.Axis.ScrollScale.Visible != value;
                 this.Axis.ScrollScale.Visible = value;
 
                 if (changed)
@@ -117,7 +117,7 @@ namespace Quest.PowerGUI.ViewModel.Charts
             }
             set
             {
-                Boolean changed = !(this.Axis.ScrollScale.Width == value);
+                Boolean changed = this.Axis.ScrollScale.Width != value;
                 this.Axis.ScrollScale.Width = value;
 
                 if (changed)

@@ -22,9 +22,9 @@ namespace Quest.PowerGUI.ViewModel.Charts
             }
             set
             {
-                bool flag = !(this.PropertySource.StackChart.StackStyle == value);
+                bool changed = this.PropertySource.StackChart.StackStyle != value;
                 this.PropertySource.StackChart.StackStyle = value;
-                if (flag)
+                if (changed)
                 {
                     this.OnSettingChanged(new SettingChangedArgs("StackStyle", value));
                 }
