@@ -37,10 +37,10 @@ namespace Quest.PowerGUI.ViewModel.Charts
             set
             {
                 FixPaletteColorCount(ChartDefinitionIndex);
-                var oldValue = PropertySource.ColorModel.CustomPalette;
-                var changed = oldValue[ChartDefinitionIndex] != value;
-                oldValue[ChartDefinitionIndex] = value;
-                PropertySource.ColorModel.CustomPalette = oldValue;
+                var palette = PropertySource.ColorModel.CustomPalette;
+                var changed = palette[ChartDefinitionIndex] != value;
+                palette[ChartDefinitionIndex] = value;
+                PropertySource.ColorModel.CustomPalette = palette;
                 if (changed)
                     OnSettingChanged(new SettingChangedArgs("DefinitionColor", value));
             }

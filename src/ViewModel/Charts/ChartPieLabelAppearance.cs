@@ -318,7 +318,7 @@ namespace Quest.PowerGUI.ViewModel.Charts
 
         public class ChartPieLabelAppearanceTypeConverter : ExpandablePropertiesTypeConverter<ChartPieLabelAppearance>
         {
-            private static List<String> s_proplist1 = new List<string>(new string[] 
+            private static List<String> s_proplist = new List<string>(new string[] 
                 {
                     "BorderColor",
                     "BorderDrawStyle",
@@ -334,7 +334,7 @@ namespace Quest.PowerGUI.ViewModel.Charts
                 }
             );
 
-            private static List<String> s_proplist2 = new List<string>(new string[] 
+            private static List<String> s_leaderLineProplist = new List<string>(new string[] 
                 {
                     "LeaderDrawStyle",
                     "LeaderEndStyle",
@@ -343,7 +343,7 @@ namespace Quest.PowerGUI.ViewModel.Charts
                 }
             );
 
-            private static string[] s_sortlist1 = new string[] 
+            private static string[] s_sortlist = new string[] 
             {
                 "Visible",
                 "BorderColor",
@@ -361,11 +361,11 @@ namespace Quest.PowerGUI.ViewModel.Charts
 
             protected override Attribute[] GetPropertyAttributes(ChartPieLabelAppearance component, PropertyDescriptor property)
             {
-                if (s_proplist1.Contains(property.Name))
+                if (s_proplist.Contains(property.Name))
                 {
                     if (component.Visible)
                     {
-                        if (s_proplist2.Contains(property.Name))
+                        if (s_leaderLineProplist.Contains(property.Name))
                         {
                             if (component.LeaderLinesVisible)
                             {
@@ -392,7 +392,7 @@ namespace Quest.PowerGUI.ViewModel.Charts
 
             public override PropertyDescriptorCollection GetProperties(ITypeDescriptorContext context, object value, Attribute[] attributes)
             {
-                return base.GetProperties(context, value, attributes).Sort(s_sortlist1);
+                return base.GetProperties(context, value, attributes).Sort(s_sortlist);
             }
         }
     }

@@ -224,11 +224,11 @@ namespace Quest.PowerGUI.ViewModel.Charts {
             } while (current != null);
         }
 
-        private XmlNode FindSettingsNode(ChartSettings iterationVariable, XmlNodeList settingsNodes) {
+        private XmlNode FindSettingsNode(ChartSettings settings, XmlNodeList settingsNodes) {
             foreach (XmlNode settingsNode in settingsNodes) {
                 string type = settingsNode.Attributes[XML_ChartSettingsTypeAttribute].Value;
                 type = ChartTypeUpdater.Update(this.GetType(), type);
-                if (type == iterationVariable.GetType().FullName && settingsNode.Attributes[XML_ChartSettingsIDAttribute].Value == iterationVariable.ID) {
+                if (type == settings.GetType().FullName && settingsNode.Attributes[XML_ChartSettingsIDAttribute].Value == settings.ID) {
                     return settingsNode;
                 }
             }

@@ -66,21 +66,19 @@ namespace Quest.PowerGUI.ViewModel.Charts
             while (true)
             {
                 double hue = _genHue.Current;
-                double val = _genVal.Current * 0.6 + 0.2; // Normalize luminance from 0.2 to 0.8
-                double sat = _genBri.Current;
+                double lum = _genLum.Current * 0.6 + 0.2; // Normalize luminance from 0.2 to 0.8
+                double sat = 1.0 - _genSat.Current;
 
-                sat = 1.0 - sat;
-
-                clrResult = ColorConverter.FromHSL(hue, sat, val);
+                clrResult = ColorConverter.FromHSL(hue, sat, lum);
                 if (!_genHue.Next())
                 {
-                    if (!_genVal.Next())
+                    if (!_genLum.Next())
                     {
-                        if (!_genBri.Next())
+                        if (!_genSat.Next())
                         {
                             break;
                         }
-                        _genVal.Reset();
+                        _genLum.Reset();
                     }
                     _genHue.Reset();
                 }
@@ -95,8 +93,8 @@ namespace Quest.PowerGUI.ViewModel.Charts
 
         #region private members
         NumGenerator _genHue = new NumGenerator(0.0, 0.333333333, 0.03);
-        NumGenerator _genVal = new NumGenerator(0.5, 0.5, 0.03);
-        NumGenerator _genBri = new NumGenerator(0.0, 0.5, 0.03);
+        NumGenerator _genLum = new NumGenerator(0.5, 0.5, 0.03);
+        NumGenerator _genSat = new NumGenerator(0.0, 0.5, 0.03);
 
         HashSet<Color> _Visited = new HashSet<Color>();
         #endregion
