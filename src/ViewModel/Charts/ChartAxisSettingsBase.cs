@@ -14,13 +14,11 @@ namespace Quest.PowerGUI.ViewModel.Charts {
             base.PrepareAttributes(property, attributes);
             if (attributes.ContainsKey(typeof(CategoryAttribute))) {
                 CategoryAttribute oldCat = (CategoryAttribute)attributes[typeof(CategoryAttribute)];
-                CategoryAttribute cat = new CategoryAttribute("{" + AxisType.ToString() + "} " + (oldCat.Category));
-                attributes[typeof(CategoryAttribute)] = cat;
+                attributes[typeof(CategoryAttribute)] = new CategoryAttribute("{" + AxisType.ToString() + "} " + oldCat.Category);
             }
 
             if (!string.IsNullOrEmpty(property.DisplayName)) {
-                DisplayNameAttribute dn = new DisplayNameAttribute("{" + AxisType.ToString() + "} " + property.DisplayName);
-                attributes[typeof(DisplayNameAttribute)] = dn;
+                attributes[typeof(DisplayNameAttribute)] = new DisplayNameAttribute("{" + AxisType.ToString() + "} " + property.DisplayName);
             }
         }
         [Browsable(false)]

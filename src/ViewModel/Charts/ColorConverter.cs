@@ -73,9 +73,7 @@ namespace Quest.PowerGUI.ViewModel.Charts
                         break;
                 }
             }
-            Color res = Color.FromArgb(Convert.ToByte(r * 255.0f), Convert.ToByte(g * 255.0f), Convert.ToByte(b * 255.0f));
-
-            return res;
+            return Color.FromArgb(Convert.ToByte(r * 255.0f), Convert.ToByte(g * 255.0f), Convert.ToByte(b * 255.0f));
         }
         #endregion
     }
