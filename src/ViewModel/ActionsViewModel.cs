@@ -363,9 +363,9 @@ namespace Quest.PowerGUI.ViewModel
             _supportedUiMask = supportedUiMask;
         }
 
-        /// <summary>Initializes the specified d.</summary>
+        /// <summary>Initializes the view model with its settings and dispatcher.</summary>
         /// <param name="settings">The Settings.</param>
-        /// <param name="dispatcher">The d.</param>
+        /// <param name="dispatcher">The dispatcher of the view model's messages.</param>
         public void Initialize(SettingsManager settings, IMessageDispatcher dispatcher)
         {
             Settings = settings;
@@ -607,7 +607,7 @@ namespace Quest.PowerGUI.ViewModel
                 _actionsCombinedCache.Clear();
             }
 
-            int resultCount = _allResultObjectsTypes.Count;
+            int previousTypeCount = _allResultObjectsTypes.Count;
             if (addedObjects == null || addedObjects.Count == 0)
             {
                 if (_allResultObjectsTypes.Count == 0)
@@ -621,7 +621,7 @@ namespace Quest.PowerGUI.ViewModel
                 GetTypeNames(addedObjects, _allResultObjectsTypes);
             }
             
-            var addedTypeNames = _allResultObjectsTypes.GetRange(resultCount, _allResultObjectsTypes.Count - resultCount);
+            var addedTypeNames = _allResultObjectsTypes.GetRange(previousTypeCount, _allResultObjectsTypes.Count - previousTypeCount);
 
             bool result = addedTypeNames.Count > 0;
             if (result)
@@ -651,22 +651,22 @@ namespace Quest.PowerGUI.ViewModel
                     // parent containers with same ID is not unexpected thing - #99136
                     foreach(Quest.PowerGUI.Engine.Shell.NodeScriptItem item in category.Items)
                     {
-                        List<string> typedActions;
+                        List<string> actionTypes;
 
-                        if(_actionsForAllResultObjects.TryGetValue(item.ID, out typedActions))
+                        if(_actionsForAllResultObjects.TryGetValue(item.ID, out actionTypes))
                         {
-                            List<string> objectContent; 
+                            List<string> existingTypes; 
 
-                            if(!existActions.TryGetValue(item.Name, out objectContent))
+                            if(!existActions.TryGetValue(item.Name, out existingTypes))
                             {
-                                existActions.Add(item.Name, typedActions);
+                                existActions.Add(item.Name, actionTypes);
                             } 
                             else
                             {
                                 //add distinct types
-                                foreach(string typeActions in typedActions)
-                                    if(!objectContent.Contains(typeActions))
-                                        objectContent.Add(typeActions);
+                                foreach(string typeName in actionTypes)
+                                    if(!existingTypes.Contains(typeName))
+                                        existingTypes.Add(typeName);
                             }
                         }
                     }
@@ -698,8 +698,7 @@ namespace Quest.PowerGUI.ViewModel
                 visibleActions.Add(itemID, value);
             else
             {
-                string format = "Action: {0} has dublicate";
-                string message = string.Format(format, itemID);
+                string message = string.Format("Action: {0} has dublicate", itemID);
 
                 Settings.Logger.Log(TraceEventType.Error, message);            
             }
@@ -816,9 +815,9 @@ namespace Quest.PowerGUI.ViewModel
 
         private static bool IsActionMatchesType(IList<string> typeHierarchy, NodeScriptItem action, List<string> matchedTypes)
         {
-            foreach(string typePerActionTypePath in typeHierarchy)
+            foreach(string typeName in typeHierarchy)
             {
-                string curType = typePerActionTypePath.Trim().ToLower();
+                string curType = typeName.Trim().ToLower();
                 Predicate<string> searchPredicate = (string listItem) => listItem.Trim().ToLower() == curType;
                 if (action.ListTypes.Exists(searchPredicate))
                 {
@@ -846,8 +845,7 @@ namespace Quest.PowerGUI.ViewModel
 
         private bool IsActionSuitableForType(IList<string> typeHierarchy, NodeScriptItem action, IContainer category, List<string> matchedTypes)
         {
-            bool actionDeletedForType = IsActionDeletedForType(typeHierarchy[0], action, category);
-            if (actionDeletedForType) return false;
+            if (IsActionDeletedForType(typeHierarchy[0], action, category)) return false;
 
             return IsActionForAllTypes(action) || IsActionMatchesType(typeHierarchy, action, matchedTypes);
         }
@@ -894,7 +892,7 @@ namespace Quest.PowerGUI.ViewModel
                 foreach (string type in typeNames[0])
                 {
                     IContainer tSpecific = GetTypeSpecific(type);
-                    if (tSpecific != null && tSpecific.DefaultActionID != new Guid())
+                    if (tSpecific != null && tSpecific.DefaultActionID != Guid.Empty)
                     {
                         targetDefaultActionID = tSpecific.DefaultActionID;
                         break;
@@ -960,23 +958,23 @@ namespace Quest.PowerGUI.ViewModel
 
                     foreach (List<string> typeHierarchy in typeNames)
                     {
-                        int index0 = reduceToCommonBases?  typeHierarchy.Count - 1 : 0;
-                        int index1 = reduceToCommonBases? typesOfCurrentObject.Count - 1 : 0;
-                        while (index0 >= 0 && index1 >= 0 && typeHierarchy[index0] == typesOfCurrentObject[index1])
+                        int hierarchyIndex = reduceToCommonBases?  typeHierarchy.Count - 1 : 0;
+                        int objectTypeIndex = reduceToCommonBases? typesOfCurrentObject.Count - 1 : 0;
+                        while (hierarchyIndex >= 0 && objectTypeIndex >= 0 && typeHierarchy[hierarchyIndex] == typesOfCurrentObject[objectTypeIndex])
                         {
-                            index0--;
-                            index1--;
+                            hierarchyIndex--;
+                            objectTypeIndex--;
                         }
-                        if (index0 < 0)
+                        if (hierarchyIndex < 0)
                         {
                             isNecessaryToAddTypeNames = false;
                             break;
                         }
 
-                        if (reduceToCommonBases && index0 + 1 < typeHierarchy.Count && !_serviceBaseClasses.Contains(typeHierarchy[index0 + 1]))
+                        if (reduceToCommonBases && hierarchyIndex + 1 < typeHierarchy.Count && !_serviceBaseClasses.Contains(typeHierarchy[hierarchyIndex + 1]))
                         {
                             //reduce even shorter objects
-                            typeHierarchy.RemoveRange(0, index0 + 1);
+                            typeHierarchy.RemoveRange(0, hierarchyIndex + 1);
                             isNecessaryToAddTypeNames = false;
                             break;
                         }
@@ -996,8 +994,8 @@ namespace Quest.PowerGUI.ViewModel
             var res = new List<string>();
 
             if (CurrentType != null || (_selectedResultObjects != null && _selectedResultObjects.Count > 0))
-                foreach (var tnh in GetTypeNamesOfSelectedObjects(true))
-                    res.Add(tnh[0]); //first-class items
+                foreach (var typeHierarchy in GetTypeNamesOfSelectedObjects(true))
+                    res.Add(typeHierarchy[0]); //first-class items
             
             return res;
         }
@@ -1211,12 +1209,12 @@ namespace Quest.PowerGUI.ViewModel
 
         /// <summary>Executes the item.</summary>
         /// <param name="sender">The Sender.</param>
-        /// <param name="e">The <see cref="Quest.PowerGUI.Engine.Shell.ItemArgs"/> instance containing the event data.</param>
+        /// <param name="e">The <see cref="ItemArgs"/> instance containing the event data.</param>
         public void ExecuteItem(object sender, ItemArgs e)
         {
-            using (IDisposable disp5 = Settings.Logger.LogScope())
+            using (Settings.Logger.LogScope())
             {
-                using (IDisposable disp0 = Settings.Logger.LogScope())
+                using (Settings.Logger.LogScope())
                 {
                     //post the advanced icon on start (so the advanced setting can change the icon back)
                     if (ImageForPromptToDefaultEvent != null)
@@ -1241,9 +1239,9 @@ namespace Quest.PowerGUI.ViewModel
                     {
                         if (PromptEvent != null)
                         {
-                            MonadScriptBlock returnskript = null;
-                            if (PromptEvent(this, action, scriptParam, out returnskript))
-                                scriptWork = returnskript;
+                            MonadScriptBlock returnScript = null;
+                            if (PromptEvent(this, action, scriptParam, out returnScript))
+                                scriptWork = returnScript;
                             else
                             {
                                 scriptWork = null;
@@ -1437,11 +1435,11 @@ namespace Quest.PowerGUI.ViewModel
             get { return _currentType; }
             set 
             {
-                var oldTypeName =_currentType;
+                var oldType =_currentType;
                 _currentType = value;
                 if (value != null)
                 {
-                    if (oldTypeName == null || oldTypeName.ReturnString != value.ReturnString)
+                    if (oldType == null || oldType.ReturnString != value.ReturnString)
                     {
                         if (_isResultCollectionEmpty)
                         {
@@ -1528,7 +1526,7 @@ namespace Quest.PowerGUI.ViewModel
         /// <summary>
         /// Gets the parent.
         /// </summary>
-        /// <param name="e">The <see cref="Quest.PowerGUI.Engine.Shell.ItemArgs"/> instance containing the event data.</param>
+        /// <param name="e">The <see cref="ItemArgs"/> instance containing the event data.</param>
         /// <returns></returns>
         public IContainer GetParent(ItemArgs e)
         {
@@ -1546,10 +1544,10 @@ namespace Quest.PowerGUI.ViewModel
         /// Makes the action default.
         /// </summary>
         /// <param name="sender">The Sender.</param>
-        /// <param name="e">The <see cref="Quest.PowerGUI.Engine.Shell.ItemArgs"/> instance containing the event data.</param>
+        /// <param name="e">The <see cref="ItemArgs"/> instance containing the event data.</param>
         public void MakeActionDefault(object sender, ItemArgs e)
         {
-            using (IDisposable disp1 = Settings.Logger.LogScope())
+            using (Settings.Logger.LogScope())
             {
                 IContainer category = GetParent(e);
                 IItem act = e.ExecutedItem;
@@ -1598,7 +1596,7 @@ namespace Quest.PowerGUI.ViewModel
         /// <summary>
         /// Moves the category.
         /// </summary>
-        /// <param name="e">The <see cref="Quest.PowerGUI.Engine.Shell.ItemMovedArgs"/> instance containing the event data.</param>
+        /// <param name="e">The <see cref="ItemMovedArgs"/> instance containing the event data.</param>
         public void MoveCategory(ItemMovedArgs e)
         {
             MergeCategoriesSpecific();
@@ -1632,7 +1630,7 @@ namespace Quest.PowerGUI.ViewModel
         /// <summary>
         /// Moves the item.
         /// </summary>
-        /// <param name="e">The <see cref="Quest.PowerGUI.Engine.Shell.ItemMovedArgs"/> instance containing the event data.</param>
+        /// <param name="e">The <see cref="ItemMovedArgs"/> instance containing the event data.</param>
         public void MoveItem(ItemMovedArgs e)
         {
 
