@@ -130,9 +130,9 @@ namespace Quest.PowerGUI.ViewModel
                 return f => f.FindInterfaces((tx, o) => tx == (Type)o, tInterface).Length > 0;
         }
 
-        static Predicate<Type> CheckClass(Type tInterface)
+        static Predicate<Type> CheckClass(Type baseClass)
         {
-            return f => ((f == tInterface) || f.IsSubclassOf(tInterface));
+            return f => ((f == baseClass) || f.IsSubclassOf(baseClass));
         }
 
         public static Assembly TryLoadAssemblyFromExecuting(string strAssemblyName)

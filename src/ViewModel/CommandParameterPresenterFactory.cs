@@ -14,21 +14,21 @@ namespace Quest.PowerGUI.ViewModel
 
         public static ICommandParameterPresenter CreatePresenter(ICommandParameterInfo commandParameterInfo, string cmdlet)
         {
-            var currentCommandParamInfo = commandParameterInfo.CommandParameter;
-            if (currentCommandParamInfo == null)
+            var commandParameter = commandParameterInfo.CommandParameter;
+            if (commandParameter == null)
             {
-                currentCommandParamInfo = MonadCommandParameter.CreateFromMonadCommandParameterInfo(commandParameterInfo as MonadCommandParameterInfo);
+                commandParameter = MonadCommandParameter.CreateFromMonadCommandParameterInfo(commandParameterInfo as MonadCommandParameterInfo);
             }
 
             CommandParameterPresenter presenter = null;
 
             if (IsWMIClassesCommandParameter(commandParameterInfo, cmdlet))
             {
-                presenter = new WMIClassesCommandParameterPresenter(currentCommandParamInfo);
+                presenter = new WMIClassesCommandParameterPresenter(commandParameter);
             }
             else
             {
-                presenter = CreatePresenter(currentCommandParamInfo) as CommandParameterPresenter;
+                presenter = CreatePresenter(commandParameter) as CommandParameterPresenter;
             }
 
             presenter.Description = commandParameterInfo.Description;

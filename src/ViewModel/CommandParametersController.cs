@@ -32,11 +32,9 @@ namespace Quest.PowerGUI.ViewModel
                 columnNameInner = columnNameInner.Remove(indexOfChar);
             }
 
-            ICommandParameterInfo commandParameterInfo = commandInfo.Parameters.FirstOrDefault(
+            return commandInfo.Parameters.FirstOrDefault(
                 prmInfo => ((String.Compare(prmInfo.Name, columnNameInner, true) == 0) ||
                 (indexOfChar != -1 && (String.Compare(prmInfo.Name, columnName, true) == 0))));
-
-            return commandParameterInfo;
         }
 
         protected static EMonadCommandParameterState IsNewValue(MonadCommandParameterInfo info, object value)
@@ -99,9 +97,9 @@ namespace Quest.PowerGUI.ViewModel
 
         public static MonadCommandInfo GetCommandInfo(string cmdlet, Collection<MonadFieldDescription> descriptions)
         {
-            var curParamAttrs = GetCommandParameterInfos(descriptions);
+            var parameterInfos = GetCommandParameterInfos(descriptions);
 
-            return new MonadCommandInfo(true, cmdlet, null, null, curParamAttrs.ToArray())
+            return new MonadCommandInfo(true, cmdlet, null, null, parameterInfos.ToArray())
             { NeedSortParams = false };
         }
 
@@ -196,7 +194,7 @@ namespace Quest.PowerGUI.ViewModel
                 return;
             }
 
-            EMonadCommandParameterState isnew = IsNewValue2(pi, value);
+            EMonadCommandParameterState isnew = IsNewValueOrEmptyPassword(pi, value);
             if (isnew == EMonadCommandParameterState.NewValue || isnew == EMonadCommandParameterState.NotChanged)
             {
                 MonadCommandParameter param = new MonadCommandParameter(info.Name, value, info.Type);
@@ -243,31 +241,29 @@ namespace Quest.PowerGUI.ViewModel
             {
                 foreach (var p1 in scriptBlock2.Parameters)
                 {
-                    bool flag = !String.IsNullOrEmpty(p1.ValueToString(false));
+                    bool addParameter = !String.IsNullOrEmpty(p1.ValueToString(false));
                     foreach (var p2 in retVal.Parameters)
                     {
                         if (String.Compare(p1.Name, p2.Name, true) == 0)
                         {
-                            flag = false;
+                            addParameter = false;
                             break;
                         }
                     }
-                    if (flag)
+                    if (addParameter)
                     {
                         retVal.Parameters.Add(p1);
                     }
                 }
             }
-            MonadScriptBlock newRetVal = (MonadScriptBlock)retVal.Clone();
-
-            return newRetVal;
+            return (MonadScriptBlock)retVal.Clone();
         }
 
         private void SaveCommandParameter(MonadScriptBlock cmd, string columnName, object value, bool prompt, ICommandParameter commandParameter)
         {
             MonadCommandParameter param = commandParameter as MonadCommandParameter;
 
-            EMonadCommandParameterState isnew = IsNewValue1(param, value);
+            EMonadCommandParameterState isnew = IsNewValue(param, value);
             if (isnew == EMonadCommandParameterState.NewValue)
             {
                 param.SetValue(value);
@@ -280,7 +276,7 @@ namespace Quest.PowerGUI.ViewModel
             }
         }
 
-        private static EMonadCommandParameterState IsNewValue2(MonadCommandParameterInfo info, object value)
+        private static EMonadCommandParameterState IsNewValueOrEmptyPassword(MonadCommandParameterInfo info, object value)
         {
             EMonadCommandParameterState retVal = IsNewValue(info, value);
             if (retVal == EMonadCommandParameterState.Default)
@@ -299,7 +295,7 @@ namespace Quest.PowerGUI.ViewModel
             return retVal;
         }
 
-        private static EMonadCommandParameterState IsNewValue1(MonadCommandParameter oldParam, object value)
+        private static EMonadCommandParameterState IsNewValue(MonadCommandParameter oldParam, object value)
         {
             EMonadCommandParameterState retVal = EMonadCommandParameterState.NotChanged;
             MonadCommandParameter param = new MonadCommandParameter(oldParam.Name, value, oldParam.SysType);

@@ -40,12 +40,12 @@ namespace Quest.PowerGUI.ViewModel
                         Path.Combine(ProductFolder.ExecuteFolder, ProductFolder.SpecialFile.CFG_TYPES_NAME),
                         Path.Combine(ProductFolder.ExecuteFolder, ProductFolder.SpecialFile.OLD_CFG_TYPES_NAME)))
                     {
-                        IContainer configurationStores = manager.LoadFrom<ContainerItem<string>>(Path.Combine(ProductFolder.ExecuteFolder, ProductFolder.SpecialFile.CFG_TYPES_NAME));
-                        if (configurationStores != null)
+                        IContainer typesConfiguration = manager.LoadFrom<ContainerItem<string>>(Path.Combine(ProductFolder.ExecuteFolder, ProductFolder.SpecialFile.CFG_TYPES_NAME));
+                        if (typesConfiguration != null)
                         {
-                            foreach (ContainerItem<string> stores in configurationStores.Items)
+                            foreach (ContainerItem<string> typeContainer in typesConfiguration.Items)
                             {
-                                colConfiguration.Add(stores);
+                                colConfiguration.Add(typeContainer);
                             }
                         }
                     }
