@@ -127,7 +127,7 @@ namespace Quest.PowerGUI.ViewModel.Charts
         }
         #endregion
 
-        #region ResellerAPI Wrapper for PersetUtils
+        #region Wrapper for ChartPresetUtils
 
         /// <summary>
         /// Binds engine event with class event
@@ -177,9 +177,9 @@ namespace Quest.PowerGUI.ViewModel.Charts
             {
                 bool swapValue = (bool)e.PropertyValue;
 
-                bool swapMode = swapValue == _chartType.SwapRowsAndColumnsDefault;
-                var model = swapMode ? _chartType.DefaultColorModel : _chartType.SwapColorModel;
-                ChartDefinitions.NotShowInnerDefinitions = swapMode ? !_chartType.ByDefaultDefinitionsIsRelevant : _chartType.ByDefaultDefinitionsIsRelevant;
+                bool isDefaultSwap = swapValue == _chartType.SwapRowsAndColumnsDefault;
+                var model = isDefaultSwap ? _chartType.DefaultColorModel : _chartType.SwapColorModel;
+                ChartDefinitions.NotShowInnerDefinitions = isDefaultSwap ? !_chartType.ByDefaultDefinitionsIsRelevant : _chartType.ByDefaultDefinitionsIsRelevant;
                 ChartDefinitions.ForceDefinitions();
                 e.Response = delegate(Infragistics.Win.UltraWinChart.UltraChart chart) { chart.ColorModel.ModelStyle = model; };
             }
@@ -225,9 +225,9 @@ namespace Quest.PowerGUI.ViewModel.Charts
             foreach (FileInfo presetFile in presetDir.GetFiles("*.xml", SearchOption.TopDirectoryOnly))
             {
                 ChartPreset preset = new ChartPreset();
-                using (Stream s4 = presetFile.OpenRead())
+                using (Stream stream = presetFile.OpenRead())
                 {
-                    preset.Load(s4);
+                    preset.Load(stream);
                 }               
                 yield return preset; 
             }
@@ -239,9 +239,9 @@ namespace Quest.PowerGUI.ViewModel.Charts
             foreach (FileInfo presetFile in presetDir.GetFiles("*.xml", SearchOption.TopDirectoryOnly))
             {
                 ChartPreset preset = new ChartPreset();
-                using (Stream s4 = presetFile.OpenRead())
+                using (Stream stream = presetFile.OpenRead())
                 {
-                    preset.Load(s4);
+                    preset.Load(stream);
                 }
                 _uniquenessManager.AddPreset(preset);
                 _indentityMap.AddPreset(preset);
@@ -357,14 +357,14 @@ namespace Quest.PowerGUI.ViewModel.Charts
             List<string> customPropertiesXML = new List<string>();
 
             XPathNavigator pn = xmlDoc.CreateNavigator().SelectSingleNode(string.Format("/{0}/{1}", XML_RootElement, XML_ChartDefinitionElement));
-            bool result;
-            bool tmp = Boolean.TryParse(pn.GetAttribute(XML_NotCheckPropertyTypeCompabilityAttribute, string.Empty), out result);
-            if (!tmp)
-                result = false;
+            bool canUseAnyProperty;
+            bool parsed = Boolean.TryParse(pn.GetAttribute(XML_NotCheckPropertyTypeCompabilityAttribute, string.Empty), out canUseAnyProperty);
+            if (!parsed)
+                canUseAnyProperty = false;
 
             bool notShowInnerDefinitions;
-            tmp = Boolean.TryParse(pn.GetAttribute(XML_NotShowInnerDefinitionsAttribute, string.Empty), out notShowInnerDefinitions);
-            if (!tmp)
+            parsed = Boolean.TryParse(pn.GetAttribute(XML_NotShowInnerDefinitionsAttribute, string.Empty), out notShowInnerDefinitions);
+            if (!parsed)
                 notShowInnerDefinitions = false;
 
             XPathNodeIterator xIterator = pn.SelectChildren(XML_IndependentVariableElement, string.Empty);
@@ -386,7 +386,7 @@ namespace Quest.PowerGUI.ViewModel.Charts
             {
                throw new InvalidOperationException("Cannot load preset!!!");
             }
-            ChartDefinitions.CanUseAnyProperty = result;
+            ChartDefinitions.CanUseAnyProperty = canUseAnyProperty;
             ChartDefinitions.NotShowInnerDefinitions = notShowInnerDefinitions;
 
             ChartDefinitions.ChartSettingsCustomPropertiesXML = customPropertiesXML[0];
@@ -784,20 +784,20 @@ namespace Quest.PowerGUI.ViewModel.Charts
         {
             cp1.ChartType.BuildChartSettings(cp1.ChartDefinitions, new UltraChart());
             cp2.ChartType.BuildChartSettings(cp2.ChartDefinitions, new UltraChart());
-            bool i = true;
-            i &= ChartDefinitionContainer.IsEquals(cp1.ChartDefinitions, cp2.ChartDefinitions);
-            if (!i) return i;
+            bool equal = true;
+            equal &= ChartDefinitionContainer.IsEquals(cp1.ChartDefinitions, cp2.ChartDefinitions);
+            if (!equal) return equal;
 
-            i &= ChartMapper.IsEquals(cp1.ChartType, cp2.ChartType);
-            if (!i) return i;
+            equal &= ChartMapper.IsEquals(cp1.ChartType, cp2.ChartType);
+            if (!equal) return equal;
             
-            i &= cp1.Name == cp2.Name;
-            i &= cp1.ID == cp2.ID;
-            if (!i) return i;
+            equal &= cp1.Name == cp2.Name;
+            equal &= cp1.ID == cp2.ID;
+            if (!equal) return equal;
 
-            i &= Utils.IsListEquals<string>(cp1.ApplicableToTypes, cp2.ApplicableToTypes, new Utils.Compare<string>((x, y) => string.Equals(x, y)));
-            i &= Utils.CompareTo((IEnumerable<Guid>)cp1.PowerPackIDs, (IEnumerable<Guid>) cp2.PowerPackIDs);
-            return i;
+            equal &= Utils.IsListEquals<string>(cp1.ApplicableToTypes, cp2.ApplicableToTypes, new Utils.Compare<string>((x, y) => string.Equals(x, y)));
+            equal &= Utils.CompareTo(cp1.PowerPackIDs, cp2.PowerPackIDs);
+            return equal;
         }
     }
 }

@@ -29,9 +29,9 @@ namespace Quest.PowerGUI.ViewModel.Charts
 
         internal void RemovePreset(ChartPreset preset)
         {
-            string sName = this._uniqueStoredByGuid[preset.ID];
+            string oldName = this._uniqueStoredByGuid[preset.ID];
             this._uniqueStoredByGuid.Remove(preset.ID);
-            this._uniqueStoredByNames.Remove(sName);
+            this._uniqueStoredByNames.Remove(oldName);
         }
 
         internal void HandlePresetChanged(ChartPreset preset)
@@ -42,9 +42,9 @@ namespace Quest.PowerGUI.ViewModel.Charts
             }
             else
             {
-                string sName = this._uniqueStoredByGuid[preset.ID];
+                string oldName = this._uniqueStoredByGuid[preset.ID];
                 this._uniqueStoredByGuid[preset.ID] = preset.Name;
-                this._uniqueStoredByNames.Remove(sName);
+                this._uniqueStoredByNames.Remove(oldName);
                 this._uniqueStoredByNames[preset.Name] = preset.ID;
             }
         }
