@@ -21,12 +21,12 @@ namespace Quest.PowerGUI.ViewModel
             }
         }
 
-        public LogPartEventReceiveArgs(LogEventType type, string message, string link, Point token, Guid senderId)
+        public LogPartEventReceiveArgs(LogEventType type, string message, string details, Point token, Guid senderId)
         {
             this.Data.Add("Type", type);
             this.Data.Add("Message", message);
             this.Data.Add("TokenPosition", token);
-            this.Data.Add("Details", link);
+            this.Data.Add("Details", details);
             this.Data.Add("From", senderId);
         }
         #endregion

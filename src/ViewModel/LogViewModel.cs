@@ -31,7 +31,7 @@ namespace Quest.PowerGUI.ViewModel
             Pair<Exception, string> error = ParseError(senderId, ea, out lea);
 
             // Log the message
-            dispatcher.SendMessage((HostPartEventArgs)lea);
+            dispatcher.SendMessage(lea);
 
             return error;
         }
@@ -39,37 +39,37 @@ namespace Quest.PowerGUI.ViewModel
         public static Pair<Exception, string> ParseError(Guid senderId, EnginePartEventArgs ea, out LogPartEventReceiveArgs lpea)
         {
                         Exception runError;
-                        string errorField = Properties.Resources.ErrorOccuredMessage;
+                        string errorMessage = Properties.Resources.ErrorOccuredMessage;
                         string position = string.Empty;
 
                         runError = ea.GetData<Exception>("error_9cfd4bef-a1e3-4b6d-90b9-0deabc6bd9aa");
 
                         if (runError != null)
                         {
-                            errorField = runError.Message;
+                            errorMessage = runError.Message;
                             if (ea.Status == EngineStatusEnum.AbortedError)
                             {
-                                errorField = String.Format(Properties.Resources.ErrProfileExecution, runError.Message);
+                                errorMessage = String.Format(Properties.Resources.ErrProfileExecution, runError.Message);
                             }
 
                             MonadCustomErrorDetails detail = MonadShell.GetErrorDetails(runError);
                             if (detail != null)
                             {
-                                errorField = detail.Message;
+                                errorMessage = detail.Message;
                                 if ((detail.CategoryInfo != null) && (!String.IsNullOrEmpty(detail.CategoryInfo.Activity)))
-                                    errorField += string.Format(" ({0})", detail.CategoryInfo.Activity);
+                                    errorMessage += string.Format(" ({0})", detail.CategoryInfo.Activity);
                             }
 
                             IContainsErrorRecord containsErrorRecord = runError as IContainsErrorRecord;
                             position = containsErrorRecord == null || containsErrorRecord.ErrorRecord.InvocationInfo == null ? "" : containsErrorRecord.ErrorRecord.InvocationInfo.PositionMessage.Trim();
                         }
                         // Write to the log window
-                        lpea = new LogPartEventReceiveArgs(LogEventType.Error, errorField, position,
+                        lpea = new LogPartEventReceiveArgs(LogEventType.Error, errorMessage, position,
                             LogPartEventReceiveArgs.UnknownLocation, senderId);
 
                         // if Exception is null
                         runError = runError == null ? new ArgumentException() : runError;
-                        return new Pair<Exception, string>(runError, errorField);
+                        return new Pair<Exception, string>(runError, errorMessage);
         }
 
         /// <summary>
@@ -108,10 +108,10 @@ namespace Quest.PowerGUI.ViewModel
                 lea.Target = SettingsManager.ID_LOGPART;
                 if (param != null)
                 {
-                    lea.Data.Add("BackgroundColor", param.BackgroundColor);
-                    lea.Data.Add("ForegroundColor", param.ForegroundColor);
+                    lea.Data.Add(LogPartEventReceiveArgs.s_strKeyBackgroundColor, param.BackgroundColor);
+                    lea.Data.Add(LogPartEventReceiveArgs.s_strKeyForegroundColor, param.ForegroundColor);
                 }
-                dispatcher.SendMessage((HostPartEventArgs)lea);
+                dispatcher.SendMessage(lea);
             }
         }
 

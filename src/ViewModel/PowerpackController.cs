@@ -41,16 +41,16 @@ namespace Quest.PowerGUI.ViewModel
             return res.ToList<PowerPackInformation>();
         }
 
-        public static List<PowerPackInformation> ExceptPowerpacks(List<PowerPackInformation> powerpacks, List<PowerPackInformation> powerpacks2)
+        public static List<PowerPackInformation> ExceptPowerpacks(List<PowerPackInformation> powerpacks, List<PowerPackInformation> excludedPowerpacks)
         {
-            var res = powerpacks.Except(powerpacks2, new PowerpackComparer()); // Based on ID and Version
+            var res = powerpacks.Except(excludedPowerpacks, new PowerpackComparer()); // Based on ID and Version
 
             return res.ToList();
         }
 
         public static PowerPackInformation GetPowerpackInfo(SettingsManager settings, string powerpackFile)
         {
-            var importPowerPack = new Quest.PowerGUI.Engine.Shared.ImportPowerPack<NodeScriptItem>(powerpackFile, settings, (IContainsPowerPackManagementExtensions)null);
+            var importPowerPack = new Quest.PowerGUI.Engine.Shared.ImportPowerPack<NodeScriptItem>(powerpackFile, settings, null);
             if (importPowerPack.NewPowerPackInfo == null)
                 return null;
             return importPowerPack.NewPowerPackInfo;
@@ -69,14 +69,12 @@ namespace Quest.PowerGUI.ViewModel
 
         public static bool SilentImport(SettingsManager settings, IShellPart shell, string path)
         {
-            bool ok = true;
-
             var importPowerPack = new ImportPowerPack<NodeScriptItem>(path, settings,
                 HostFactory.Current.MainHost as IContainsPowerPackManagementExtensions);
-            ok = ok && (importPowerPack.IsImport || importPowerPack.IsEqualVersion);
-            return Import(settings, shell, ok, importPowerPack,
-                ConflictedItems => WhatDoOnMovedResult.RestoreParent,
-                ConflictedItems => WhatDoOnMovedResult.RestoreParent);
+            bool restoreDeleted = importPowerPack.IsImport || importPowerPack.IsEqualVersion;
+            return Import(settings, shell, restoreDeleted, importPowerPack,
+                conflictedItems => WhatDoOnMovedResult.RestoreParent,
+                conflictedItems => WhatDoOnMovedResult.RestoreParent);
         }
 
         public static bool Import(SettingsManager settings, IShellPart shell, bool RestoreDeleted, ImportPowerPack<NodeScriptItem> importPowerPack,
