@@ -182,6 +182,7 @@ namespace Quest.PowerGUI.Engine.Shared
             return Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(text), null, DataProtectionScope.CurrentUser));
         }
 
+        /// <summary>Reads a text protected for the current user.</summary>
         private static string Unprotect(string text)
         {
             return Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(text), null, DataProtectionScope.CurrentUser));
